@@ -1,0 +1,99 @@
+using UnityEngine;
+
+/// <summary>
+/// One reusable tutorial text box placed at a given position, with an optional callback run when OK
+/// is clicked.
+/// </summary>
+public class ContainerTutorial : MonoBehaviour
+{
+	protected UISprite _sprite;
+
+	protected UILabel _label;
+	protected Transform _transform;
+	protected UIButton _okButton;
+	protected UILabel _title;
+	private VoidCallback _callback;
+
+	protected virtual void _OnAwake()
+	{
+		_transform = transform.FindChild("TextBox");
+		_label = _transform.FindChild("Label").GetComponent<UILabel>();
+		_sprite = _transform.FindChild("Sprite").GetComponent<UISprite>();
+		_okButton = _transform.FindChild("OkButton").GetComponent<UIButton>();
+		_title = transform.FindChild("Accents/Label").GetComponent<UILabel>();
+
+		EventDelegate.Add(_okButton.onClick, _OnOkClick);
+	}
+
+	void Awake()
+	{
+		_OnAwake();
+	}
+
+	// Update is called once per frame
+	void Update () 
+	{
+	
+	}
+
+	public void SetCallback(VoidCallback cb)
+	{
+		_callback = cb;
+	}
+
+	protected virtual void _UpdateSize()
+	{
+		// Background sprite is the label height plus 50 pixels of padding.
+		_sprite.height = _label.height + 50;
+	}
+
+	protected void _OnOkClick()
+	{
+		// The callback runs before HideTutorial clears it, so it fires at most once per showing.
+		if(_callback != null) _callback();
+		HideTutorial();
+	}
+
+	public void ChangeText(string text)
+	{
+		_label.text = text;
+		_UpdateSize();
+	}
+
+	public void ChangeTitle(string text)
+	{
+		_title.text = text;
+	}
+
+	public bool ShowTutorial(Vector3 pos, string message, VoidCallback cb)
+	{
+		if(cb != null) SetCallback(cb);
+
+		//special condition
+		if(message == "Click on the DEAL button to reveal your cards! Each ROW represents a single hand." ||
+		   message == "Click on the cards you want to hold and then click DEAL again." ||
+		   message == "Tap to match two item cards and gain power ups!\nHere's a defense item for you to start with." ||
+		   message == "Unused items are added as earned tokens." ||
+		   message == "The shop is now open. Different items are stocked after every stage, so check back."
+		   ) {
+			if(PlayerPrefs.HasKey("SeenTutorial")) 
+				return false;
+			else
+				if(message == "The shop is now open. Different items are stocked after every stage, so check back.")
+					PlayerPrefs.SetInt("SeenTutorial", 1);
+		}
+
+		gameObject.SetActive(true);
+		_transform.localPosition = pos;
+		ChangeText(message);
+
+		// False means the message was suppressed and the box was not shown.
+		return true;
+	}
+
+	public void HideTutorial()
+	{
+		gameObject.SetActive(false);
+		_callback = null;
+	}
+}
