@@ -75,7 +75,7 @@ public class ContainerSlots : ContainerPokerBase
 		});
 
 		_shopButton = _popupStory.transform.FindChild("ShopButton").GetComponent<UIButton>();
-		EventDelegate.Add(_shopButton.onClick, GuiGlobals.Instance.ShowShopScreenAlone);
+		EventDelegate.Add(_shopButton.onClick, () => GuiGlobals.Instance.ShowShopScreenAlone());
 
 		_keyPopup = transform.FindChild("IconKey").gameObject;
 		_keyButton = transform.FindChild("KeyIcon").GetComponent<UIButton>();

@@ -277,13 +277,13 @@ public class DataGlobals {
     }
 
     /// <summary>
-    /// Builds 13 cards per suit, values 2 to 14, skipping NONE, then fills the copy so drawing can
+    /// Builds 13 cards per suit, values 2 to 14, skipping WILD, then fills the copy so drawing can
     /// start.
     /// </summary>
     private bool _LoadDeck() {
         CardObject c;
         foreach (Constants.SUITS suit in Enum.GetValues(typeof(Constants.SUITS))) {
-            if ( suit == Constants.SUITS.NONE ) {
+            if ( suit == Constants.SUITS.WILD ) {
                 continue;
             }
             for ( int i = 2; i <= 14; i++ ) {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Constants;
+using static Constants;
 
 /// <summary>
 /// Lazily created singleton that holds every screen container. All of them are null until Init has
@@ -528,7 +528,7 @@ public class GuiGlobals
 
     public bool ShowTutorial(string msg)
     {
-		return _containerTutorial.ShowTutorial(Vector3.zero, msg);
+		return _containerTutorial.ShowTutorial(Vector3.zero, msg, null);
     }
 
     public void HideTutorial()
