@@ -27,7 +27,7 @@ namespace UnityEngine
 		/// <summary>The object on that path, without materializing it; null when there is none.</summary>
 		public static GameObject Lookup(string path)
 		{
-			string[] parts = path.TrimStart('/').Split('/');
+			string[] parts = path.Trim('/').Split('/');
 			Transform t = World.roots.FirstOrDefault(r => r.name == parts[0])?.transform;
 			for (int i = 1; i < parts.Length && t != null; i++)
 				t = t.children.FirstOrDefault(c => c.gameObject.name == parts[i]);
@@ -35,9 +35,10 @@ namespace UnityEngine
 		}
 
 		/// <summary>Sends OnPress(true), OnPress(false) and OnClick, unless the object can't be clicked.</summary>
-		public static bool Click(string path)
+		public static bool Click(string path) { return Click(Lookup(path)); }
+
+		public static bool Click(GameObject go)
 		{
-			GameObject go = Lookup(path);
 			if (go == null || !go.activeInHierarchy) return false;
 			BoxCollider box = go.FindComponent<BoxCollider>();
 			UIButton button = go.FindComponent<UIButton>();

@@ -23,7 +23,16 @@ namespace UnityEngine
 
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
+		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+
 		internal static MethodInfo FindMethod(Type type, string name)
+		{
+			if (!methods.TryGetValue((type, name), out MethodInfo found))
+				methods[(type, name)] = found = LookUp(type, name);
+			return found;
+		}
+
+		static MethodInfo LookUp(Type type, string name)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{

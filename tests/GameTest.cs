@@ -41,10 +41,90 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected static bool Click(string path) { return Host.Click(path.StartsWith("UI Root") ? path : Cam + path); }
+	/// <summary>Clicks the inventory slot that holds item.</summary>
+	protected static bool ClickInventory(string item)
+	{
+		foreach (Transform slot in Go(Cam + "Container_Top/Container_Inventory/PanelInventory").transform)
+			if (slot.name == "SlotItem" && slot.GetComponent<PaneSlotItem>().GetName() == item) return Host.Click(slot.gameObject);
+		return false;
+	}
+
 	protected static GameObject Go(string path) { return Host.Lookup(path.StartsWith("UI Root") ? path : Cam + path); }
 	protected static bool Active(string path) { GameObject go = Go(path); return go != null && go.activeInHierarchy; }
 	protected static string Label(string path) { return Go(path).GetComponent<UILabel>().text; }
 	protected static string Sprite(string path) { return Go(path).GetComponent<UISprite>().spriteName; }
+
+	protected const string Map = Cam + "Container_Center/Container_Map/";
+	protected const string Slots = Cam + "Container_Top/Container_Slots/";
+	protected const string Battle = Cam + "Container_Top/Container_Battle/";
+	protected const string Tutorial = Cam + "Container_Center/Container_Tutorial/";
+
+	protected static void StartArcade()
+	{
+		Click(CharSelect + "Loading/StartButton");
+		Click(CharSelect + "PlayButton");
+		Host.Wait(2);
+	}
+
+	protected static void StartEndless()
+	{
+		Click(CharSelect + "Loading/PlusButton");
+		Click(CharSelect + "StoryPopup/OnwardButton");
+		Click(CharSelect + "PlayButton");
+		Host.Wait(2);
+	}
+
+	protected static void CloseTutorial()
+	{
+		Click(Tutorial + "TextBox/OkButton");
+	}
+
+	/// <summary>The map's enabled stage icon (arcade) or its top route (endless).</summary>
+	protected static void EnterStage()
+	{
+		GameObject icons = Go(Map + "ProgressSlider/MapIcons");
+		if (icons.activeInHierarchy)
+		{
+			foreach (Transform icon in icons.transform)
+				if (icon.GetComponent<UIButton>().isEnabled && !icon.name.StartsWith("0 ")) { Click(Map + "ProgressSlider/MapIcons/" + icon.name); break; }
+		}
+		else Click(Map + "Map/MapItemTop");
+		Host.Wait(1);
+	}
+
+	/// <summary>Spends the memory budget on redeals and one try, then opens the battle.</summary>
+	protected static void SkipMemory()
+	{
+		CloseTutorial();
+		for (int i = 0; i < 4; i++) { Click(Slots + "DealButton"); Host.Wait(1.2f); }
+		Click(Slots + "Grid0/Card0");
+		Click(Slots + "Grid0/Card2");
+		Host.Wait(5);
+		Click(Slots + "ReadyPopup/ReadyButton");
+		Host.Wait(1);
+		CloseTutorial();
+	}
+
+	/// <summary>Deals, puts the given cards (suit sprite, symbol) in the rows and holds them all, then deals again.</summary>
+	protected static void DealRows(params string[][] rows)
+	{
+		Click(Battle + "MiniSlots/DealButton");
+		Host.Wait(1.5f);
+		for (int col = 0; col < 5; col++)
+			for (int row = 0; row < 3; row++)
+			{
+				string path = Battle + "MiniSlots/Grid" + col + "/Card" + row;
+				if (row < rows.Length)
+				{
+					string[] card = rows[row][col].Split(' ');
+					PaneSlotItem item = Go(path).GetComponent<PaneSlotItem>();
+					item.SetSlotIcon(card[0]);
+					item.SetLabel(card[1]);
+				}
+				Click(path);
+			}
+		Click(Battle + "MiniSlots/DealButton");
+	}
 
 	public void Dispose()
 	{
