@@ -142,8 +142,8 @@ public class MeshMaker : MonoBehaviour {
         float texturecood_x_start   = x_startOffset;
 
         colorcount = m_Color.Count;
-        // Every vertex takes the tint colour while its alpha is multiplied down each frame.
-        for (int i = 0; i < colorcount; ++i) m_Color[i] = new Color(m_Tintcolor.r, m_Tintcolor.g, m_Tintcolor.b, m_Color[i].a * m_alphaDecrementer);
+        // Every vertex takes the tint colour while its alpha drops by the decrementer each frame.
+        for (int i = 0; i < colorcount; ++i) m_Color[i] = new Color(m_Tintcolor.r, m_Tintcolor.g, m_Tintcolor.b, m_Color[i].a - m_alphaDecrementer);
 
         if(vert_nums >= 1)
         {

@@ -79,7 +79,7 @@ namespace UnityEngine
 				if (f.GetValue(c) != null) continue;
 				if (f.FieldType == typeof(GameObject)) f.SetValue(c, Prefab(f.Name));
 				else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-					f.SetValue(c, c.gameObject.GetComponent(f.FieldType));
+					f.SetValue(c, Attach(c.gameObject, f.FieldType, true));
 			}
 		}
 

@@ -8,9 +8,7 @@ public class BattleTests : GameTest
 {
 	const string Characters = Cam + "Container_Top/Container_Characters/";
 	const string Inventory = Cam + "Container_Top/Container_Inventory/PanelInventory/";
-	static readonly string[] RoyalFlush = { "spade00 10", "spade00 J", "spade00 Q", "spade00 K", "spade00 A" };
 	static readonly string[] Pair = { "heart00 9", "club00 9", "spade00 2", "heart00 5", "diamond00 7" };
-	static readonly string[] Nothing = { "heart00 2", "club00 4", "spade00 6", "heart00 8", "diamond00 J" };
 
 	public BattleTests()
 	{

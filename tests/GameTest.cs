@@ -88,7 +88,7 @@ public abstract class GameTest : IDisposable
 			foreach (Transform icon in icons.transform)
 				if (icon.GetComponent<UIButton>().isEnabled && !icon.name.StartsWith("0 ")) { Click(Map + "ProgressSlider/MapIcons/" + icon.name); break; }
 		}
-		else Click(Map + "Map/MapItemTop");
+		else Click(Map + (DataGlobals.Instance.GetCurrentStageId().StartsWith("0-") || DataGlobals.Instance.GetCurrentStageId().StartsWith("-") ? "Map/MapItemBottom" : "Map/MapItemTop"));
 		Host.Wait(1);
 	}
 
@@ -124,6 +124,19 @@ public abstract class GameTest : IDisposable
 				Click(path);
 			}
 		Click(Battle + "MiniSlots/DealButton");
+	}
+
+	protected static readonly string[] RoyalFlush = { "spade00 10", "spade00 J", "spade00 Q", "spade00 K", "spade00 A" };
+	protected static readonly string[] Nothing = { "heart00 2", "club00 4", "spade00 6", "heart00 8", "diamond00 J" };
+	protected const string Bonus = Cam + "Container_Top/Container_Bonus/";
+
+	/// <summary>From the map: the next stage, its memory match, and a royal straight flush.</summary>
+	protected static void WinBattle()
+	{
+		EnterStage();
+		SkipMemory();
+		DealRows(RoyalFlush, Nothing, Nothing);
+		Host.Wait(14);
 	}
 
 	public void Dispose()

@@ -1,0 +1,41 @@
+using UnityEngine;
+using Xunit;
+
+public class AchievementTests : GameTest
+{
+	[Fact]
+	public void StrongHandsAndBossDefeatsRegisterOnce()
+	{
+		StartArcade();
+		EnterStage();
+		SkipMemory();
+		string[] flush = { "club00 2", "club00 5", "club00 9", "club00 J", "club00 7" };
+		DealRows(flush, Nothing, Nothing);
+		Host.Wait(8);
+		Assert.Equal(100.0, Social.Progress["YOUR_ACHIEVEMENT_ID_FLUSH"]);
+		Assert.Equal(1, PlayerPrefs.GetInt("YOUR_ACHIEVEMENT_ID_FLUSH"));
+		Social.Progress.Clear();
+		HelperGlobals.Instance.RegisterAchievement("YOUR_ACHIEVEMENT_ID_FLUSH");
+		Assert.Empty(Social.Progress);
+
+		for (int i = 0; i < 10; i++) DataGlobals.Instance.SetBossDead();
+		Assert.Equal(10, PlayerPrefs.GetInt("BeatBoss"));
+		Assert.True(Social.Progress.ContainsKey("YOUR_ACHIEVEMENT_ID_FIRST_BOSS"));
+		Assert.True(Social.Progress.ContainsKey("YOUR_ACHIEVEMENT_ID_BOSS_10"));
+	}
+
+	[Fact]
+	public void UnlocksAreKeptAndCounted()
+	{
+		for (int i = 0; i < 5; i++) DataGlobals.Instance.TryUnlockTest(i < 3 ? Constants.UNLOCKABLES.WEAPON : Constants.UNLOCKABLES.HAIR);
+		Assert.Equal("helm3c;cloth4c;sword2c;hair05;bangs02", PlayerPrefs.GetString("Unlocked"));
+		Assert.False(DataGlobals.Instance.TryUnlockTest(Constants.UNLOCKABLES.HAIR));
+		Host.Quit();
+
+		Start();
+		Assert.True(DataGlobals.Instance.IsUnlocked("bangs02"));
+		GuiGlobals.Instance.NewGameStart();
+		Host.Wait(1);
+		Assert.True(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_5"));
+	}
+}
