@@ -98,7 +98,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		GameObject _gameObject;
-		internal bool awoken, started, startPending, sceneLoaded;
+		internal bool awoken, started, sceneLoaded;
 		internal void Bind(GameObject go) { _gameObject = go; }
 
 		public GameObject gameObject { get { return _gameObject; } }

@@ -106,7 +106,7 @@ public class UISlider : UIRect
 	public OnDragFinished onDragFinished;
 	public int numberOfSteps;
 	float _value, _alpha = 1f;
-	public float value { get { return _value; } set { _value = Mathf.Clamp01(value); } }
+	public float value { get { return _value; } set { _value = float.IsNaN(value) ? 0f : Mathf.Clamp01(value); } }
 	public override float alpha { get { return _alpha; } set { _alpha = value; } }
 }
 

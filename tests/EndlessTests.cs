@@ -12,7 +12,7 @@ public class EndlessTests : GameTest
 	}
 
 	[Fact]
-	public void TheRandomEventRouteTellsItsEventAndEnablesExitAfterTwoSeconds()
+	public void RandomEventAndShopRoutesOpenTheirScreens()
 	{
 		DataGlobals.Instance.IncreaseTokens(1000);
 		for (int i = 0; i < 40 && !DataGlobals.Instance.GetCurrentStageId().StartsWith("-1"); i++)
@@ -26,6 +26,19 @@ public class EndlessTests : GameTest
 		Host.Wait(1.5f);
 		Assert.True(Click(Random + "ExitButton"));
 		Assert.False(Active(Random));
+		Assert.True(Active(Map + "Map/MapItemTop"));
+
+		DataGlobals.Instance.IncreaseStageCompleted();
+		for (int i = 0; i < 40 && !DataGlobals.Instance.GetCurrentStageId().StartsWith("0-"); i++)
+			Click(Map + "Map/ResetButton");
+		Click(Map + "Map/MapItemTop");
+		Host.Wait(1.5f);
+		const string Shop = Cam + "Container_Center/Container_Shop/";
+		Assert.True(Active(Shop));
+		string first = Label(Shop + "TopItem/LabelName");
+		for (int page = 0; page < 4; page++) Click(Shop + "NextPage");
+		Assert.Equal(first, Label(Shop + "TopItem/LabelName"));
+		Click(Shop + "ExitButton");
 		Assert.True(Active(Map + "Map/MapItemTop"));
 	}
 
