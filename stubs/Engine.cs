@@ -42,10 +42,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class UnityException : Exception
-	{
-		public UnityException(string message) : base(message) { }
-	}
+	public class UnityException : Exception { }
 
 	public sealed class GameObject : Object
 	{
@@ -54,9 +51,7 @@ namespace UnityEngine
 		internal bool isAsset;
 		internal bool kept;
 		public Transform transform { get; }
-		public GameObject gameObject { get { return this; } }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		internal GameObject(string name, bool asset)
 		{
@@ -146,9 +141,7 @@ namespace UnityEngine
 		internal bool done;
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -237,6 +230,5 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string path) { return FindChild(path); }
 	}
 }

@@ -175,14 +175,14 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		public void SetColor(string property, Color color) { colors[property] = color; }
+		readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
+		public void SetColor(string property, Color color) { _colors[property] = color; }
 	}
 
 	public class Renderer : Behaviour
 	{
 		Material _material;
-		public Material sharedMaterial { get { return _material ?? (_material = new Material()); } set { _material = value; } }
+		public Material sharedMaterial { get { return _material ?? (_material = new Material()); } }
 	}
 
 	public class Mesh : Object
@@ -202,6 +202,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh _mesh;
-		public Mesh mesh { get { return _mesh ?? (_mesh = new Mesh()); } set { _mesh = value; } }
+		public Mesh mesh { get { return _mesh ?? (_mesh = new Mesh()); } }
 	}
 }

@@ -64,12 +64,7 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform
 	{
 		public static bool DebugLogEnabled { get; set; }
-		public static bool Activated { get; private set; }
-		public static PlayGamesPlatform Activate()
-		{
-			Activated = true;
-			return new PlayGamesPlatform();
-		}
+		public static PlayGamesPlatform Activate() { return new PlayGamesPlatform(); }
 	}
 }
 

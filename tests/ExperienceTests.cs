@@ -6,8 +6,9 @@ public class ExperienceTests : GameTest
 	public void ExperienceFillsEachLevelInTurnAndHealsOnLevelUp()
 	{
 		StartArcade();
+		EnterStage();
 		GuiGlobals.Instance.IncreaseExperienceFromBonus(4);
-		GuiGlobals.Instance.SendAttack(30, "hero", Constants.ATTACK_TYPE.NORMAL);
+		DataGlobals.Instance.SetHpAfterBattle(10);
 		Assert.Equal(3, GuiGlobals.Instance.IncreaseExperienceFromBonus(30));
 		Assert.Equal(34, DataGlobals.Instance.GetExperience());
 		Assert.Equal(45 - 34, DataGlobals.Instance.GetExperienceToNext());
