@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public static class World
+	internal static class World
 	{
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
@@ -19,7 +19,7 @@ namespace UnityEngine
 		static readonly List<Component> sceneStarts = new List<Component>();
 		internal static Action sceneLoader;
 		internal static bool reloadPending;
-		public static readonly List<Exception> Exceptions = new List<Exception>();
+		internal static readonly List<Exception> Exceptions = new List<Exception>();
 
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -92,7 +92,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The shared blank prefab asset of that name, not in the scene.</summary>
-		public static GameObject Prefab(string name)
+		internal static GameObject Prefab(string name)
 		{
 			if (!prefabs.TryGetValue(name, out GameObject go)) prefabs[name] = go = new GameObject(name, true);
 			return go;
