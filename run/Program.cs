@@ -58,8 +58,16 @@ public static class Program
 		male.group = female.group = 1;
 		male.value = true;
 
-		GameObject.Find("UI Root/Camera/Container_Top/Panel_Menu/ContainerSettings/ToggleSound/BackgroundBox")
-			.GetComponent<UIToggle>().value = true;
+		Transform menu = GameObject.Find("UI Root/Camera/Container_Top/Panel_Menu").transform;
+		menu.FindChild("ContainerSettings/ToggleSound/BackgroundBox").GetComponent<UIToggle>().value = true;
+		menu.FindChild("ContainerSettings/HelpPopup").gameObject.SetActive(false);
+		menu.FindChild("Label/Tokens").GetComponent<UILabel>().text = "0";
+		menu.FindChild("Label/Level").GetComponent<UILabel>().text = "1";
+
+		// The endless routes' difficulty sliders: difficulty 1 at 0, the tables' highest (6) at 1.
+		Transform map = GameObject.Find("UI Root/Camera/Container_Center/Container_Map/Map").transform;
+		map.FindChild("MapTopSlider/DifficultyM").GetComponent<UISlider>().numberOfSteps = 5;
+		map.FindChild("MapBotSlider/DifficultyM").GetComponent<UISlider>().numberOfSteps = 5;
 
 		Host.Prefab("CardObject").transform.FindChild("Held").gameObject.SetActive(false);
 		Host.Prefab("MapItem").transform.FindChild("X").gameObject.SetActive(false);

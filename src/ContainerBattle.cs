@@ -637,8 +637,8 @@ public class ContainerBattle : ContainerPokerBase {
 	private int _GetUniformDamage( int baseDmg, int baseDef )
 	{
 		// Defense is weighted at 40%. Attack 100 against defense 50 gives 100 - 20 = 80. The
-		// result can be negative, and no floor is applied here.
-		int finalDmg = Mathf.RoundToInt( baseDmg - ( baseDef * 0.4f ) );
+		// result is never below 0.
+		int finalDmg = Mathf.Max( 0, Mathf.RoundToInt( baseDmg - ( baseDef * 0.4f ) ) );
 		return finalDmg;
 	}
 
@@ -694,8 +694,7 @@ public class ContainerBattle : ContainerPokerBase {
 		}
 
 		int enemyDefense = DataGlobals.Instance.GetEnemyDefense (GuiGlobals.Instance.GetEnemyId ());
-		// Defense is applied even when attackValue is 0, so a zero-rank row can return a negative
-		// value. That value is summed into the total like any other.
+		// Defense is applied even when attackValue is 0, so a zero-rank row returns 0.
 		int finalDamage = _GetUniformDamage (attackValue, enemyDefense);
 
 		int extraSkillDamage = 0;

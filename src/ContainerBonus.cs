@@ -122,7 +122,6 @@ public class ContainerBonus : MonoBehaviour {
       _rightScript.ShowCover(true);
       _leftScript.ShowCover(true);
       this._UpdateTotals(1);
-      _exitButton.isEnabled = true;
       // The round is capped at a multiplier of 15, so the largest payout is stake*2^14; at the cap
       // both chests lock and the round exits on its own.
       if (_multQty < 15) {

@@ -170,10 +170,10 @@ public class ContainerMap : MonoBehaviour {
 	/// Initializes the map values.
 	/// </summary>
 	public void InitializeMapValues(){
-		// Steps are one less than the stage count, so one step moves the slider by 1/(count-1);
-		// with 17 stages, one step is 0.0625.
+		// Positions are one less than the stage count, so one step moves the slider by 1/(count-2)
+		// and the slider is full as the boss stage is entered; with 17 stages, one step is 1/15.
 		_progressSlider.numberOfSteps = DataGlobals.Instance.GetStageCount()-1;
-		_oneStep = 1.0f / _progressSlider.numberOfSteps;
+		_oneStep = 1.0f / (_progressSlider.numberOfSteps - 1);
 	}
 
 	void _UpdateHero(){
@@ -205,11 +205,12 @@ public class ContainerMap : MonoBehaviour {
 		// For encoded stage ids
 		// top label ex: 5-0 = 5th slot with stage 0
 		// bot label ex: 5-0 = 5th slot with stage 0
-		// whole string ex: 5-1:3-1
+		// whole string ex: 5-1:3-1; a random-event route is saved as -1-0, so each part is split
+		// only at a '-' that follows a digit
 		if (DataGlobals.Instance.IsPlusMode ()) {
 			string[] stageParts = DataGlobals.Instance.GetCurrentStageId().Split(':');
 			if(stageParts.Length == 2 && stageParts[0].Contains("-")){
-				string[] posPart = stageParts[0].Split('-');
+				string[] posPart = System.Text.RegularExpressions.Regex.Split(stageParts[0], "(?<=[0-9])-");
 				if(posPart.Length == 2){
 					// int.Parse throws on non-numeric parts, so the stored id must come from the
 					// format written in _RandomizeLocations.
@@ -217,7 +218,7 @@ public class ContainerMap : MonoBehaviour {
 					_randTopPos = int.Parse(posPart[1]);
 				}
 
-				posPart = stageParts[1].Split('-');
+				posPart = System.Text.RegularExpressions.Regex.Split(stageParts[1], "(?<=[0-9])-");
 				if(posPart.Length == 2){
 					_randBot = int.Parse(posPart[0]);
 					_randBotPos = int.Parse(posPart[1]);

@@ -372,7 +372,6 @@ _ResetMatch();
 		_matchesLeft = 5;
 		_UpdateMatchText();
 		_matched.Clear();
-		_healButton.isEnabled = true;
 		_dealButton.isEnabled = true;
 		_extraButton.isEnabled = true;
 	}

@@ -126,21 +126,19 @@ public class HelperGlobals
     }
 
     /// <summary>
-    /// Each achievement is reported once; the PlayerPrefs key marks it as registered.
+    /// Each achievement is reported once; the PlayerPrefs key marks it as registered once the
+    /// report succeeded, so one earned while signed out is reported when it is earned again.
     /// </summary>
     public void RegisterAchievement(string id)
     {
-        if (PlayerPrefs.HasKey(id))
+        if (PlayerPrefs.HasKey(id) || !Social.localUser.authenticated)
         {
             return;
         }
-        PlayerPrefs.SetInt(id, 1);
-        if (Social.localUser.authenticated)
-        {
-            Social.ReportProgress(id, 100.0, (bool success) => {
-                Debug.Log("Achievement " + id + (success ? " registered" : " not registered"));
-            });
-        }
+        Social.ReportProgress(id, 100.0, (bool success) => {
+            if (success) PlayerPrefs.SetInt(id, 1);
+            Debug.Log("Achievement " + id + (success ? " registered" : " not registered"));
+        });
     }
 
     public void PlayEffect(string path, Transform target)

@@ -1,5 +1,5 @@
 // Stand-in for the game engine's object model (namespace UnityEngine): objects, components,
-// transforms, the lifecycle and coroutines, following ../shared/ENGINE.md. Not the engine itself:
+// transforms, the lifecycle and coroutines. Not the engine itself:
 // nothing is drawn, and the world is one static scene driven by Host.
 using System;
 using System.Collections;

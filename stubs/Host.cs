@@ -1,4 +1,4 @@
-// Stand-in for the engine host's input (../shared/ENGINE.md, "The host's input"): load the scene
+// Stand-in for the engine host's input: load the scene
 // through the registered loader, step game time, click, drag, pause, quit and show what the screen
 // displays. Used by the start (run/) and the tests.
 using System;

@@ -1,6 +1,6 @@
 // Stand-in for the engine's services (namespace UnityEngine): time, logging, the application,
-// PlayerPrefs in a file, Resources from files beside the program, and the devices, which only print
-// (../shared/ENGINE.md rules 8-10). Not the engine: there is no screen, speaker or pointer.
+// PlayerPrefs in a file, Resources from files beside the program, and the devices, which only print.
+// Not the engine: there is no screen, speaker or pointer.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,5 @@
-// Stand-in for the UI library (UI* widgets, EventDelegate, NGUITools, NGUIText, tweens), following
-// the UI rules of ../shared/ENGINE.md. Widgets hold their values; nothing is drawn.
+// Stand-in for the UI library (UI* widgets, EventDelegate, NGUITools, NGUIText, tweens). Widgets
+// hold their values; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -106,7 +106,16 @@ public class UISlider : UIRect
 	public OnDragFinished onDragFinished;
 	public int numberOfSteps;
 	float _value, _alpha = 1f;
-	public float value { get { return _value; } set { _value = float.IsNaN(value) ? 0f : Mathf.Clamp01(value); } }
+	/// <summary>Clamped to 0..1 and, with more than one step, held on the nearest of numberOfSteps even positions.</summary>
+	public float value
+	{
+		get { return _value; }
+		set
+		{
+			_value = float.IsNaN(value) ? 0f : Mathf.Clamp01(value);
+			if (numberOfSteps > 1) _value = (float)Math.Round(_value * (numberOfSteps - 1)) / (numberOfSteps - 1);
+		}
+	}
 	public override float alpha { get { return _alpha; } set { _alpha = value; } }
 }
 

@@ -1,6 +1,6 @@
 // Stand-in for the engine's scene runtime: attaching components with their blank serialized
-// references, the lifecycle callbacks, coroutines, Invoke, destruction, cloning and scene reload
-// (../shared/ENGINE.md rules 1-6, 8 and 11). Every callback that throws is logged and recorded.
+// references, the lifecycle callbacks, coroutines, Invoke, destruction, cloning and scene reload.
+// Every callback that throws is logged and recorded.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -27,8 +28,9 @@ public class AchievementTests : GameTest
 	[Fact]
 	public void UnlocksAreKeptAndCounted()
 	{
-		for (int i = 0; i < 5; i++) DataGlobals.Instance.TryUnlockTest(i < 3 ? Constants.UNLOCKABLES.WEAPON : Constants.UNLOCKABLES.HAIR);
-		Assert.Equal("helm3c;cloth4c;sword2c;hair05;bangs02", PlayerPrefs.GetString("Unlocked"));
+		for (int i = 0; i < 12; i++) DataGlobals.Instance.TryUnlockTest(i < 10 ? Constants.UNLOCKABLES.WEAPON : Constants.UNLOCKABLES.HAIR);
+		Assert.Equal("helm3c;cloth4c;sword2c;helm2c;cloth2c;sword3c;helm4c;sword4c;cloth5c;sword5e;hair05;bangs02", PlayerPrefs.GetString("Unlocked"));
+		Assert.False(DataGlobals.Instance.TryUnlockTest(Constants.UNLOCKABLES.WEAPON));
 		Assert.False(DataGlobals.Instance.TryUnlockTest(Constants.UNLOCKABLES.HAIR));
 		Host.Quit();
 
@@ -37,5 +39,22 @@ public class AchievementTests : GameTest
 		GuiGlobals.Instance.NewGameStart();
 		Host.Wait(1);
 		Assert.True(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_5"));
+		Assert.True(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_10"));
+	}
+
+	[Fact]
+	public void OneEarnedSignedOutIsReportedOnceSignedIn()
+	{
+		Environment.SetEnvironmentVariable("GAME_SIGNED_OUT", "1");
+		Start();
+		DataGlobals.Instance.SetBossDead();
+		Assert.False(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_FIRST_BOSS"));
+		Host.Quit();
+
+		Environment.SetEnvironmentVariable("GAME_SIGNED_OUT", null);
+		Start();
+		DataGlobals.Instance.SetBossDead();
+		Assert.Equal(100.0, Social.Progress["YOUR_ACHIEVEMENT_ID_FIRST_BOSS"]);
+		Assert.True(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_FIRST_BOSS"));
 	}
 }

@@ -150,6 +150,7 @@ public class BattleTests : GameTest
 		GuiGlobals.Instance.ResetSlots(5);
 		Assert.Equal(2, DataGlobals.Instance.GetEnemyDefense(GuiGlobals.Instance.GetEnemyId()));
 		Assert.Equal(18 - 1, Damage(Pair, out type, out defense, out gold, out heal));
+		Assert.Equal(0, Damage(Nothing, out type, out defense, out gold, out heal));
 		GuiGlobals.Instance.AddSlotToInventory("critical00", true);
 		Host.Wait(1);
 		Assert.True(ClickInventory("critical00"));

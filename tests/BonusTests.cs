@@ -38,6 +38,19 @@ public class BonusTests : GameTest
 	}
 
 	[Fact]
+	public void AtX15TheRoundPaysOutOnceByItself()
+	{
+		int stake = int.Parse(Label(Bonus + "MoneyLabel"));
+		ulong tokens = DataGlobals.Instance.GetTokens();
+		for (int i = 0; i < 14; i++) { Click(ChestWith("bag00")); Host.Wait(1); }
+		Assert.Equal("x15", Label(Bonus + "MultiplierLabel"));
+		Assert.False(Click(Bonus + "ExitButton"));
+		Host.Wait(2);
+		Assert.Equal(tokens + (ulong)stake * 16384, DataGlobals.Instance.GetTokens());
+		Assert.True(Active(Map + "ProgressSlider/MapIcons"));
+	}
+
+	[Fact]
 	public void MoneyLosesTheWinnings()
 	{
 		ulong tokens = DataGlobals.Instance.GetTokens();

@@ -32,12 +32,12 @@ public class CharacterTests : GameTest
 		Click(Buttons + "HairL");
 		Assert.Equal("hair02", Sprite(Hero + "Custom/Hair"));
 		Click(Buttons + "HeadL");
-		Assert.Equal("helm3c_m", Sprite(Hero + "Custom/Head"));
+		Assert.Equal("helm4c_m", Sprite(Hero + "Custom/Head"));
 		Click(Buttons + "HeadR");
 		Assert.Equal("helm1a_m", Sprite(Hero + "Custom/Head"));
 		Click(Buttons + "WeaponL");
-		Assert.Equal("sword2c_m", Sprite(Hero + "Custom/Weapon"));
-		Assert.Equal("Golden Sword", DataGlobals.Instance.GetWeaponName());
+		Assert.Equal("sword5e_m", Sprite(Hero + "Custom/Weapon"));
+		Assert.Equal("Dragon Slayer", DataGlobals.Instance.GetWeaponName());
 		Click(Buttons + "SkinL");
 		Assert.Equal("idle_d_00", Sprite(Hero + "Body"));
 		Click(Buttons + "SkinR");

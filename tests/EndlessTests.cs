@@ -43,6 +43,26 @@ public class EndlessTests : GameTest
 	}
 
 	[Fact]
+	public void RouteSlidersShowDifficultyAndQuickLoadKeepsARandomEventRoute()
+	{
+		DataGlobals.Instance.SetStageId("9-0:3-0");
+		GuiGlobals.Instance.ShowMap(true, false);
+		Assert.Equal(1f, Go(Map + "Map/MapTopSlider/DifficultyM").GetComponent<UISlider>().value);
+		Assert.Equal(0.25f, Go(Map + "Map/MapBotSlider/DifficultyM").GetComponent<UISlider>().value);
+		DataGlobals.Instance.SetStageId("-1-0:2-0");
+		Host.Quit();
+
+		Start();
+		Click(CharSelect + "LoadPopup/OkButton");
+		Host.Wait(1);
+		Assert.Equal("-", Label(Map + "Map/MapTopSlider/Label"));
+		Assert.Equal(0f, Go(Map + "Map/MapBotSlider/DifficultyM").GetComponent<UISlider>().value);
+		Click(Map + "Map/MapItemTop");
+		Host.Wait(1.5f);
+		Assert.True(Active(Random));
+	}
+
+	[Fact]
 	public void ADroppedItemIsComparedAndOkEquipsIt()
 	{
 		EnterStage();

@@ -61,6 +61,32 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void TheBossStageOpensTheStoryPopupWithHealShopAndOnward()
+	{
+		const string Story = Slots + "StoryPopup/";
+		StartArcade();
+		DataGlobals.Instance.SetArcadeStage(DataGlobals.Instance.GetStageCount() - 2);
+		DataGlobals.Instance.IncreaseTokens(10);
+		GuiGlobals.Instance.ShowMap(true, true);
+		EnterStage();
+		Assert.Equal(100, GuiGlobals.Instance.GetProgressPercent());
+		Assert.True(Active(Story));
+		Assert.False(Click(Story + "HealButton"));
+		Assert.True(Click(Story + "ShopButton"));
+		Assert.True(Active(Cam + "Container_Center/Container_Shop"));
+		Click(Cam + "Container_Center/Container_Shop/ExitButton");
+
+		DataGlobals.Instance.SetHpAfterBattle(10);
+		EnterStage();
+		Assert.True(Click(Story + "HealButton"));
+		Assert.Equal(DataGlobals.Instance.GetPlayerMaxHp(), DataGlobals.Instance.GetPlayerHp());
+		Assert.Equal(0UL, DataGlobals.Instance.GetTokens());
+		Assert.False(Click(Story + "HealButton"));
+		Assert.True(Click(Story + "OnwardButton"));
+		Assert.False(Active(Story));
+	}
+
+	[Fact]
 	public void CampHealsForLevelTimesTwoTokens()
 	{
 		StartArcade();

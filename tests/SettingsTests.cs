@@ -36,6 +36,7 @@ public class SettingsTests : GameTest
 		Start();
 		Click(CharSelect + "Loading/SettingsButton");
 		Assert.False(Go(Settings + "MainMenuButton").GetComponent<UIButton>().isEnabled);
+		Assert.False(Active(Settings + "HelpPopup"));
 		Click(Settings + "HelpButton");
 		Assert.True(Active(Settings + "HelpPopup/1"));
 		Click(Settings + "HelpPopup/Page2");
@@ -96,6 +97,8 @@ public class SettingsTests : GameTest
 		Assert.False(DataGlobals.Instance.IsInGame());
 		Assert.False(Active(Map));
 		Assert.True(Active(CharSelect + "Loading/StartButton"));
+		Assert.Equal("0", Label(Cam + "Container_Top/Panel_Menu/Label/Tokens"));
+		Assert.Equal("1", Label(Cam + "Container_Top/Panel_Menu/Label/Level"));
 	}
 
 	[Fact]
