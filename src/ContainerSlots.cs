@@ -69,7 +69,7 @@ public class ContainerSlots : ContainerPokerBase
 			// The heal costs 10 tokens and only runs, then disables itself, when the token
 			// deduction succeeds.
 			if(DataGlobals.Instance.DecreaseTokens(10)) {
-				DataGlobals.Instance.HealFull();
+				GuiGlobals.Instance.SendHeal(DataGlobals.Instance.GetPlayerMaxHp(), "hero");
 				_healButton.isEnabled = false;
 			}
 		});

@@ -1618,8 +1618,7 @@ public class DataGlobals {
     }
 
     /// <summary>
-    /// The counter is mirrored into the saved game, while SetStagesCompleted changes only the
-    /// field.
+    /// The counter is mirrored into the saved game, as SetStagesCompleted also does.
     /// </summary>
     public void IncreaseStageCompleted () {
         _stageCounter++;
@@ -1652,6 +1651,7 @@ public class DataGlobals {
 
     public void SetStagesCompleted ( int n ) {
         _stageCounter = n;
+        _player.game.currentStageCounter = n;
     }
 
     public void ResetHighScore ( ulong n = 0 ) {

@@ -67,8 +67,11 @@ namespace UnityEngine
 			World.Message("OnApplicationPause", false);
 		}
 
+		/// <summary>Starts what hasn't started yet first: the engine starts a loaded scene before its first frame.</summary>
 		public static void Quit()
 		{
+			World.StartAdded();
+			World.EndOfFrame();
 			World.Message("OnApplicationQuit");
 			PlayerPrefs.Save();
 		}

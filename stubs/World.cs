@@ -275,8 +275,7 @@ namespace UnityEngine
 		internal static void Frame()
 		{
 			Time.Advance();
-			foreach (Component c in Behaviours().Where(c => !c.started && !c.sceneLoaded).ToList())
-				Start(c);
+			StartAdded();
 			foreach (Component c in Behaviours().ToList())
 				if (!c.destroyed && IsLive(c)) Call(c, "Update");
 			foreach (Coroutine co in coroutines.ToList())
@@ -294,6 +293,13 @@ namespace UnityEngine
 			foreach (Component c in Behaviours().ToList())
 				if (!c.destroyed && IsLive(c)) Call(c, "LateUpdate");
 			EndOfFrame();
+		}
+
+		/// <summary>Starts the enabled components added since the last step.</summary>
+		internal static void StartAdded()
+		{
+			foreach (Component c in Behaviours().Where(c => !c.started && !c.sceneLoaded).ToList())
+				Start(c);
 		}
 
 		static bool IsLive(Component c)

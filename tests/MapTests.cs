@@ -84,6 +84,9 @@ public class MapTests : GameTest
 		Assert.False(Click(Story + "HealButton"));
 		Assert.True(Click(Story + "OnwardButton"));
 		Assert.False(Active(Story));
+		SkipMemory();
+		int max = DataGlobals.Instance.GetPlayerMaxHp();
+		Assert.Equal(max + "/" + max, Label(Cam + "Container_Top/Container_Characters/HeroBar/Label"));
 	}
 
 	[Fact]

@@ -87,8 +87,9 @@ public class SettingsTests : GameTest
 	public void MainMenuResetsThePlayerAndReloads()
 	{
 		Start();
-		StartArcade();
+		StartEndless();
 		DataGlobals.Instance.IncreaseTokens(30);
+		DataGlobals.Instance.IncreaseStageCompleted();
 		Click(Cam + "Container_Top/Panel_Menu/Settings");
 		Click(Settings + "MainMenuButton");
 		Click(Settings + "Popup/OkButton");
@@ -99,6 +100,8 @@ public class SettingsTests : GameTest
 		Assert.True(Active(CharSelect + "Loading/StartButton"));
 		Assert.Equal("0", Label(Cam + "Container_Top/Panel_Menu/Label/Tokens"));
 		Assert.Equal("1", Label(Cam + "Container_Top/Panel_Menu/Label/Level"));
+		Host.Quit();
+		Assert.Equal("0", PlayerPrefs.GetString("QuickSave_Game").Split(';')[5]);
 	}
 
 	[Fact]
