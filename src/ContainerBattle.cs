@@ -307,12 +307,12 @@ public class ContainerBattle : ContainerPokerBase {
 	}
 
 	/// <summary>
-	/// The ace check only looks at the highest sorted value, so it also matches the A-2-3-4-5
-	/// straight flush.
+	/// The ace check only looks at the highest sorted value, so the lowest card must be the 10 to
+	/// rule out the A-2-3-4-5 straight flush.
 	/// </summary>
 	protected bool HasRoyalStraightFlush( List<CardObject> hand )
 	{
-		if( HasStraightFlush( hand ) && HasAce( hand ) )
+		if( HasStraightFlush( hand ) && HasAce( hand ) && hand[0]._value == 10 )
 		{
 			return true;
 		}

@@ -8,6 +8,7 @@ public class ContainerCamp : MonoBehaviour {
   private Vector3 _heroStartLocation = new Vector3(-49f, -9f, 0f);
   private UIButton _mapButton;
   private Transform _hero;
+  private bool _tutorialShown;
 #endregion Private Members
 
   void Awake() {
@@ -37,8 +38,9 @@ public class ContainerCamp : MonoBehaviour {
   /// </summary>
   public void ShowCamp(bool b = true) {
     this.gameObject.SetActive(b);
-    if (b && GuiGlobals.Instance.GetProgressPercent() <= 0 && 
+    if (b && !_tutorialShown && GuiGlobals.Instance.GetProgressPercent() <= 0 && 
         !DataGlobals.Instance.IsPlusMode()) {
+      _tutorialShown = true;
       GuiGlobals.Instance.ShowTutorial(Vector3.zero,
         "Tap to match two item cards and gain power ups!\nHere's a defense item for you to start with.", this.OnCampTutorialCallback);
     }

@@ -239,7 +239,7 @@ public class ContainerCharacters : MonoBehaviour {
 		
 		_coins.Add(dropped);
 		
-		StartCoroutine("_DestroyDroppedEquipment", dropped);					
+		StartCoroutine("_DestroyDroppedObject", dropped);					
 	}
 
 	/// <summary>
@@ -705,5 +705,8 @@ public class ContainerCharacters : MonoBehaviour {
 	void OnDisable() {
 		_expBar.gameObject.SetActive (false);
 		_droppedEquip = null;
+		// Disabling stops the cleanup coroutines, so the drops still out go with them.
+		foreach(DropObject obj in _coins) Object.Destroy(obj.graphic);
+		_coins.Clear();
 	}
 }

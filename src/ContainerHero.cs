@@ -192,8 +192,7 @@ public class ContainerHero : MonoBehaviour {
 	public void SetBangs(string id)
 	{
 		_bangs.spriteName = id;
-		// Resizes the hair sprite, not the bangs sprite.
-		_hair.MakePixelPerfect();
+		_bangs.MakePixelPerfect();
 	}
 
 	public string GetBangs()

@@ -69,6 +69,8 @@ public class ContainerHighScores : MonoBehaviour {
 	{
 		// Old rows are removed first so repeated opens don't stack rows.
 		_ClearArray();
+		StartCoroutine(_PopulateAfterDelay());
+		_UpdateHero();
 
 		ulong recentScore = 0;
 		ulong bestScore = 0;

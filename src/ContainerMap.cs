@@ -154,9 +154,8 @@ public class ContainerMap : MonoBehaviour {
 		if (PlayerPrefs.HasKey ("ExtraSpins")) {
 			_extraSpinsUsed = PlayerPrefs.GetInt("ExtraSpins");
 			if(_extraSpinsUsed > 0){
-				// Label shows spins times 5, which leaves out the tier factor that
-				// _OnResetButtonClicked multiplies in.
-				_labelToken.text = string.Format("(Uses {0} Tokens)",_extraSpinsUsed*5);
+				// The same price that _OnResetButtonClicked charges.
+				_labelToken.text = string.Format("(Uses {0} Tokens)",_extraSpinsUsed*5*DataGlobals.Instance.GetTier());
 			}
 		}
 	}
@@ -536,12 +535,11 @@ public class ContainerMap : MonoBehaviour {
 		// first re-roll costs 1.
 		int cost = _extraSpinsUsed * 5 * DataGlobals.Instance.GetTier();
 		if(cost < 1){ cost = 1; }
-		// The count is raised and saved before the token check, so a refused press still raises
-		// later prices.
+		// A refused press returns before the count is raised and saved.
+		if(!DataGlobals.Instance.HasEnoughResource(cost)){return;}
 		_extraSpinsUsed++;
 		PlayerPrefs.SetInt("ExtraSpins",_extraSpinsUsed);
 		int newCost = _extraSpinsUsed * 5 * DataGlobals.Instance.GetTier();
-		if(!DataGlobals.Instance.HasEnoughResource(cost)){return;}
 		if(newCost > 1){
 			_labelToken.text = "(Uses " + newCost.ToString() +" Tokens)";
 		}else{

@@ -43,7 +43,7 @@ public class ContainerReveal : MonoBehaviour
         btn.SetImage(sprite);
         btn.SetLabel(msg);
 
-        if (!_isShowing)
+        if (!_isShowing && _revealsQueue.Count == 0)
         {
             btn.ShowTutorial();
             _isShowing = true;

@@ -129,8 +129,8 @@ public class ContainerShop : MonoBehaviour
                 _shopItems.Add(DataGlobals.Instance.GetStageBasedEquipment());
             }
         }
-        // _currPage is not reset, so a new list must have at least as many pages as the page in
-        // view.
+        // A new stock starts on its first page, which every list of at least one page has.
+        _currPage = 0;
         _UpdateInformationByPage();
     }
 

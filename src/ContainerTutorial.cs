@@ -49,9 +49,11 @@ public class ContainerTutorial : MonoBehaviour
 
 	protected void _OnOkClick()
 	{
-		// The callback runs before HideTutorial clears it, so it fires at most once per showing.
-		if(_callback != null) _callback();
+		// The callback is taken before HideTutorial clears it, so it fires at most once per showing,
+		// and runs after the hide, so a next step that it shows stays shown.
+		VoidCallback cb = _callback;
 		HideTutorial();
+		if(cb != null) cb();
 	}
 
 	public void ChangeText(string text)
@@ -67,8 +69,6 @@ public class ContainerTutorial : MonoBehaviour
 
 	public bool ShowTutorial(Vector3 pos, string message, VoidCallback cb)
 	{
-		if(cb != null) SetCallback(cb);
-
 		//special condition
 		if(message == "Click on the DEAL button to reveal your cards! Each ROW represents a single hand." ||
 		   message == "Click on the cards you want to hold and then click DEAL again." ||
@@ -83,6 +83,7 @@ public class ContainerTutorial : MonoBehaviour
 					PlayerPrefs.SetInt("SeenTutorial", 1);
 		}
 
+		if(cb != null) SetCallback(cb);
 		gameObject.SetActive(true);
 		_transform.localPosition = pos;
 		ChangeText(message);

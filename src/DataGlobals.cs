@@ -179,9 +179,9 @@ public class DataGlobals {
         if ( s == null || s == string.Empty ) {
             return false;
         }
-        if ( !_player.unlocked.Contains(s) ) {
+        bool added = !_player.unlocked.Contains(s);
+        if ( added ) {
             _player.unlocked.Add(s);
-            return true;
         }
         if ( _player.unlocked.Count >= 10 && !PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_10") ) {
             HelperGlobals.Instance.RegisterAchievement("YOUR_ACHIEVEMENT_ID_UNLOCK_10");
@@ -189,7 +189,7 @@ public class DataGlobals {
         if ( _player.unlocked.Count >= 5 && !PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_5") ) {
             HelperGlobals.Instance.RegisterAchievement("YOUR_ACHIEVEMENT_ID_UNLOCK_5");
         }
-        return false;
+        return added;
     }
 
     public bool IsUnlocked ( string s ) {
@@ -1231,7 +1231,7 @@ public class DataGlobals {
 
         do {
             // Dictates whether the player really has enough unlocked equip to pick from. There could be leftovers that are locked.
-            if ( l1.Count - excludeThese.Count < 1 ) {
+            if ( !l1.Exists(e => !excludeThese.Contains(GetEquipIndex(e)) && (string.IsNullOrEmpty(GetEquipment(e).locked) || IsUnlocked(e))) ) {
                 able = true;
             }
 

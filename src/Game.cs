@@ -123,8 +123,8 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns false when no game is marked in progress or when applying the save throws a
-    /// UnityException.
+    /// Returns false when no game is marked in progress or when reading or applying the save
+    /// throws.
     /// </summary>
     private bool _OnQuickLoadData()
     {
@@ -161,7 +161,7 @@ public class Game : MonoBehaviour
                     loadArm,
                     loadHead);
             }
-            catch (UnityException e)
+            catch (System.Exception e)
             {
                 Debug.Log(e.Message);
                 return false;

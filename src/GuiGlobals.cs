@@ -186,7 +186,7 @@ public class GuiGlobals
 
     public void ShowFinalMap(bool b = true)
     {
-        _containerSlots.ShowLastStory(true);
+        _containerSlots.ShowLastStory(b);
     }
 
     public void PlayChargeOnDragon()
@@ -548,7 +548,7 @@ public class GuiGlobals
 
     public void ShowScoreContainer(bool b = true)
     {
-        _containerScores.ShowScores(true);
+        _containerScores.ShowScores(b);
     }
 
     public void InitializeMapValues()

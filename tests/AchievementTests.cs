@@ -30,16 +30,14 @@ public class AchievementTests : GameTest
 	{
 		for (int i = 0; i < 12; i++) DataGlobals.Instance.TryUnlockTest(i < 10 ? Constants.UNLOCKABLES.WEAPON : Constants.UNLOCKABLES.HAIR);
 		Assert.Equal("helm3c;cloth4c;sword2c;helm2c;cloth2c;sword3c;helm4c;sword4c;cloth5c;sword5e;hair05;bangs02", PlayerPrefs.GetString("Unlocked"));
+		Assert.True(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_5"));
+		Assert.True(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_10"));
 		Assert.False(DataGlobals.Instance.TryUnlockTest(Constants.UNLOCKABLES.WEAPON));
 		Assert.False(DataGlobals.Instance.TryUnlockTest(Constants.UNLOCKABLES.HAIR));
 		Host.Quit();
 
 		Start();
 		Assert.True(DataGlobals.Instance.IsUnlocked("bangs02"));
-		GuiGlobals.Instance.NewGameStart();
-		Host.Wait(1);
-		Assert.True(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_5"));
-		Assert.True(PlayerPrefs.HasKey("YOUR_ACHIEVEMENT_ID_UNLOCK_10"));
 	}
 
 	[Fact]

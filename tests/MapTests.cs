@@ -58,6 +58,9 @@ public class MapTests : GameTest
 		Assert.Equal(4UL, DataGlobals.Instance.GetTokens());
 		Click(Map + "Map/ResetButton");
 		Assert.Equal(4UL, DataGlobals.Instance.GetTokens());
+		DataGlobals.Instance.IncreaseTokens(6);
+		Click(Map + "Map/ResetButton");
+		Assert.Equal(0UL, DataGlobals.Instance.GetTokens());
 	}
 
 	[Fact]
@@ -122,5 +125,11 @@ public class MapTests : GameTest
 		Assert.True(Host.Drag(Cam + "Container_Bottom/Container_Settings/Difficulty", 0.5f));
 		Assert.Equal("qmark00", Sprite(Slots + "Grid0/Card0/Item"));
 		Assert.True(Active(Cam + "Container_Top/Container_Camp"));
+
+		// The seen camp tutorial was not shown, so closing the credits gives no defense item.
+		Click(Cam + "Container_Top/Panel_Menu/Settings");
+		Click(Cam + "Container_Top/Panel_Menu/ContainerSettings/CreditsButton");
+		CloseTutorial();
+		Assert.Equal(0, GuiGlobals.Instance.GetInventorySlotsCount());
 	}
 }

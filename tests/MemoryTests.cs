@@ -67,6 +67,16 @@ public class MemoryTests : GameTest
 	}
 
 	[Fact]
+	public void TheCampTutorialAndItsItemComeOnce()
+	{
+		CloseTutorial();
+		Click(Cam + "Container_Top/Container_Camp/MapButton");
+		Host.Drag(Cam + "Container_Bottom/Container_Settings/Difficulty", 0.5f);
+		Assert.True(Active(Cam + "Container_Top/Container_Camp"));
+		Assert.False(Active(Tutorial));
+	}
+
+	[Fact]
 	public void RedealsAndBoughtMatchesChangeTheBudget()
 	{
 		CloseTutorial();

@@ -114,6 +114,9 @@ public class SettingsTests : GameTest
 		const string Scores = Cam + "Container_Top/Container_HighScores/";
 		Assert.Equal("900", Label(Scores + "BestScore/Text"));
 		Assert.Equal("250", Label(Scores + "RecentScore/Text"));
+		Assert.True(Active(Scores + "PlayerHero/Hero"));
+		Host.Wait(0.3f);
+		Assert.Equal(5, Go(Scores + "TopScores").transform.childCount);
 		Click(Scores + "CloseButton");
 		Assert.False(Active(Scores));
 	}
