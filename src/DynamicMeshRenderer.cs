@@ -71,6 +71,8 @@ public class DynamicMeshRenderer : MonoBehaviour
 
     void LateUpdate()
     {
+        // A duplicate has no lists; only the instance builds the mesh.
+        if (Instance != this) return;
         // Build the actual mesh.
         Vector3[] vertArray = m_Verts.ToArray();
         Vector3[] normArray = m_Norms.ToArray();

@@ -76,7 +76,8 @@ public class MeshMaker : MonoBehaviour {
             }
 
             m_PreviousVector = middle;
-            AddVectors(middle, middle);
+            // The edges lie the line size to each side of the point.
+            AddVectors(middle + m_CurrentPerpVector * m_LineSize, middle - m_CurrentPerpVector * m_LineSize);
         }
     }
 
@@ -128,10 +129,9 @@ public class MeshMaker : MonoBehaviour {
             m_Verts.RemoveRange(0, vertcount);
             m_UVs.RemoveRange(0, vertcount);
             m_Norms.RemoveRange(0, vertcount);
-            // Whole quads are removed from the end of the triangle list; fewer triangles than that
-            // are left untouched.
-            if (vertcount*3 < m_Tris.Count)
-                m_Tris.RemoveRange(m_Tris.Count - vertcount*3, vertcount*3);
+            // Whole quads are removed from the end of the triangle list, all of it once fewer
+            // than two pairs are left.
+            m_Tris.RemoveRange(Math.Max(0, m_Tris.Count - vertcount*3), Math.Min(vertcount*3, m_Tris.Count));
 
         }
 

@@ -70,7 +70,7 @@ public class PaneSlotsGrid: MonoBehaviour {
 		}
 		// Rolling begins only after the delay f, so items have reset their positions before Update
 		// starts moving them.
-		StartCoroutine(_SpinAfterN(f));
+		StartCoroutine("_SpinAfterN", f);
 	}
 
 	IEnumerator _SpinAfterN(float f){
@@ -79,6 +79,7 @@ public class PaneSlotsGrid: MonoBehaviour {
 	}
 
 	public List<PaneSlotItem> StopSpinning(Constants.Pattern pattern = Constants.Pattern.PATTERN1){
+		StopCoroutine("_SpinAfterN");
 		bStop = true;	
 		// With an even count the centre falls between two items, so the target band is offset by
 		// half a height (13); with an odd count it is 0.

@@ -155,6 +155,7 @@ public class PanelPokerScrollView: MonoBehaviour {
 	//---------------------------------------------------------------------------
 	public void DestroyCards(){
 		ContainerCharacters.DestroyAllChildren(transform);
+		this._cards.Clear();
 	}
 
 	public void Redeal(bool delay = true){

@@ -85,9 +85,8 @@ public class PanelSlotsScrollView: MonoBehaviour {
 	}
 
 	public void StopImmediate(){
-		// Stopping by name matches only coroutines started by name, not the one started in
-		// StopSpin.
-		StopCoroutine("_DelayedStop");
+		// The delayed stop is this view's only coroutine.
+		StopAllCoroutines();
 		this._listOfThree = this._gridSlots.StopSpinning();
 	}
 

@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Fades out at 4 alpha per second, about a quarter second from full, while spinning and growing.
+/// After a quarter-second start-up, fades out at 4 alpha per second, about a quarter second from
+/// full, while spinning and growing.
 /// </summary>
 public class Slash_Script_00 : MonoBehaviour {
     bool  m_startItUp         = false;
@@ -32,6 +33,8 @@ public class Slash_Script_00 : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
+        // The fade waits for the start-up tint and rotation.
+        if (!m_startItUp) return;
         m_alpha -= m_alpha_Decrementer * Time.deltaTime;
         gameObject.GetComponent<Renderer>().sharedMaterial.SetColor("_TintColor", new Color(1.0f, 0.75f, 0.75f, m_alpha));
         gameObject.transform.RotateAroundLocal(new Vector3(0.0f, 0.0f, 1.0f), 42.0f* Time.deltaTime);

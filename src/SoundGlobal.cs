@@ -101,8 +101,9 @@ public class SoundGlobal : MonoBehaviour {
 
     public void PlayVictoryMusic()
     {
-        // No StopAllCoroutines here, so a pending intro switch can still replace the victory music
-        // after it starts.
+        // Stopping coroutines first keeps a pending intro-to-loop switch from replacing the victory
+        // music.
+        StopAllCoroutines();
         StartCoroutine(_DelayWhileLoadingOneShotMusic(_victoryMusic, 5f));
     }
 
@@ -210,9 +211,9 @@ public class SoundGlobal : MonoBehaviour {
     {
         while (musicSource.volume > .1f)
         {
-            // Subtracts a lerped amount each frame, so the fade is roughly exponential and slows
-            // near zero, e.g. at 60 fps volume drops by about 1.7% per frame.
-            musicSource.volume -= Mathf.Lerp(musicSource.volume, 0, Time.deltaTime * delta);
+            // Lerps toward zero each frame, so the fade is roughly exponential and slows near zero,
+            // e.g. at 60 fps volume drops by about 1.7% per frame.
+            musicSource.volume = Mathf.Lerp(musicSource.volume, 0, Time.deltaTime * delta);
             yield return null;
         }
 

@@ -16,7 +16,10 @@ public class SettingsTests : GameTest
 		Assert.True(Click(Cam + "Container_Top/Panel_Menu/Settings"));
 		Assert.True(Active(Settings + "CloseButton"));
 		Click(Settings + "ToggleSound/BackgroundBox");
-		Host.Wait(3);
+		Host.Wait(1);
+		Assert.True(SoundGlobal.instance.musicSource.isPlaying);
+		Assert.InRange(SoundGlobal.instance.musicSource.volume, 0.1f, 0.9f);
+		Host.Wait(2);
 		Assert.False(SoundGlobal.instance.musicSource.isPlaying);
 		Assert.Equal(0, PlayerPrefs.GetInt("Sound_On"));
 		Assert.False(GuiGlobals.Instance.SoundOn());
