@@ -472,7 +472,7 @@ public class ContainerBattle : ContainerPokerBase {
 
 		if( GuiGlobals.Instance.GetProgressPercent() <= 0 && !DataGlobals.Instance.IsPlusMode() )
 		{
-			bool show = GuiGlobals.Instance.ShowTutorial(Vector3.zero, "Click on the DEAL button to reveal your cards! Each ROW represents a single hand.", ItemSampleCallback );
+			bool show = GuiGlobals.Instance.ShowTutorial(Vector3.zero, Constants.TUTORIAL_01_A, ItemSampleCallback );
 			_warning.SetActive (show);
 		}
 	}

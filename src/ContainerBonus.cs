@@ -88,7 +88,7 @@ public class ContainerBonus : MonoBehaviour {
 
     if (b && GuiGlobals.Instance.GetProgressPercent() <= 0 && 
         !DataGlobals.Instance.IsPlusMode()) {
-      GuiGlobals.Instance.ShowTutorial(Vector3.zero, "Unused items are added as earned tokens.", null);
+      GuiGlobals.Instance.ShowTutorial(Vector3.zero, Constants.TUTORIAL_03, null);
     }
   }
 

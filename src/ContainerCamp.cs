@@ -42,7 +42,7 @@ public class ContainerCamp : MonoBehaviour {
         !DataGlobals.Instance.IsPlusMode()) {
       _tutorialShown = true;
       GuiGlobals.Instance.ShowTutorial(Vector3.zero,
-        "Tap to match two item cards and gain power ups!\nHere's a defense item for you to start with.", this.OnCampTutorialCallback);
+        Constants.TUTORIAL_02, this.OnCampTutorialCallback);
     }
   }
 

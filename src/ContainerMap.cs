@@ -279,7 +279,7 @@ public class ContainerMap : MonoBehaviour {
 			_GenerateMapItems ();
 
 			if (GuiGlobals.Instance.GetProgressPercent () > 0 && !DataGlobals.Instance.IsPlusMode()) {
-				GuiGlobals.Instance.ShowTutorial(Vector3.zero,"The shop is now open. Different items are stocked after every stage, so check back.");
+				GuiGlobals.Instance.ShowTutorial(Vector3.zero,Constants.TUTORIAL_04);
 			}	
 		}else{
 			_labelCount.gameObject.SetActive(true);

@@ -170,7 +170,7 @@ public class ContainerSettingsTop : MonoBehaviour
         if (DataGlobals.Instance.IsLoggedIn())
             Social.ShowAchievementsUI();
         else
-            GuiGlobals.Instance.ShowTutorial(Vector3.zero, "You have to be connected to Game Services to view scores");
+            GuiGlobals.Instance.ShowTutorial(Vector3.zero, Constants.NOT_CONNECTED_GOOGLE);
     }
     protected void _OnClickClose() { this.gameObject.SetActive(false); }
     protected void _OnClickExit() { Application.Quit(); }
@@ -198,7 +198,7 @@ public class ContainerSettingsTop : MonoBehaviour
         if (DataGlobals.Instance.IsLoggedIn())
             Social.ShowLeaderboardUI();
         else
-            GuiGlobals.Instance.ShowTutorial(Vector3.zero, "You have to be connected to Game Services to view scores");
+            GuiGlobals.Instance.ShowTutorial(Vector3.zero, Constants.NOT_CONNECTED_GOOGLE);
     }
 
     /// <summary>

@@ -70,16 +70,16 @@ public class ContainerTutorial : MonoBehaviour
 	public bool ShowTutorial(Vector3 pos, string message, VoidCallback cb)
 	{
 		//special condition
-		if(message == "Click on the DEAL button to reveal your cards! Each ROW represents a single hand." ||
-		   message == "Click on the cards you want to hold and then click DEAL again." ||
-		   message == "Tap to match two item cards and gain power ups!\nHere's a defense item for you to start with." ||
-		   message == "Unused items are added as earned tokens." ||
-		   message == "The shop is now open. Different items are stocked after every stage, so check back."
+		if(message == Constants.TUTORIAL_01_A ||
+		   message == Constants.TUTORIAL_01_B ||
+		   message == Constants.TUTORIAL_02 ||
+		   message == Constants.TUTORIAL_03 ||
+		   message == Constants.TUTORIAL_04
 		   ) {
 			if(PlayerPrefs.HasKey("SeenTutorial")) 
 				return false;
 			else
-				if(message == "The shop is now open. Different items are stocked after every stage, so check back.")
+				if(message == Constants.TUTORIAL_04)
 					PlayerPrefs.SetInt("SeenTutorial", 1);
 		}
 

@@ -74,7 +74,7 @@ public class Game : MonoBehaviour
         DataGlobals.Instance.LogIn(success);
         if (!success)
         {
-            GuiGlobals.Instance.ShowTutorial(Vector3.zero, "Cannot connect to game services. Leaderboards, achievements, and other data may not be saved.", null);
+            GuiGlobals.Instance.ShowTutorial(Vector3.zero, CANNOT_CONNECT_GOOGLE, null);
         }
         DataGlobals.Instance.InitializeLogIn();
         // Showing the character screen is skipped during a running game, so the game is not
@@ -233,7 +233,7 @@ public class Game : MonoBehaviour
         if (!_OnQuickLoadData())
         {
             GuiGlobals.Instance.ShowCharSelect(true);
-            GuiGlobals.Instance.ShowTutorial("There was an error loading your previous game.");
+            GuiGlobals.Instance.ShowTutorial(FAILED_QUICKLOAD);
         }
     }
 
