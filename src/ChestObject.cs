@@ -14,7 +14,7 @@ public class ChestObject : MonoBehaviour
     /// <summary>
     /// Until SetItem is called, the id is "money00".
     /// </summary>
-    private string _itemId = "money00";
+    private string _itemId = Constants.moneyIcon;
 
 	void Awake()
 	{
@@ -62,7 +62,7 @@ public class ChestObject : MonoBehaviour
     {
         // The jackpot is decided by the sprite name, and checking also plays the coin effect and
         // sound, so call this once per reveal.
-        if (_hiddenSprite.spriteName == "bag00")
+        if (_hiddenSprite.spriteName == Constants.jackpotIcon)
         {
             HelperGlobals.Instance.PlayEffect("Prefabs/Particles/MoneyGuess", _hiddenSprite.transform);
             SoundGlobal.instance.PlaySingle(Constants.SOUND_EFFECTS.COIN_DROP);

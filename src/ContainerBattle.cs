@@ -502,7 +502,7 @@ public class ContainerBattle : ContainerPokerBase {
 		_itemSlot.SetSlotIcon (s);
 		_itemSlot.gameObject.SetActive (true);
 		// The healing item takes effect at once. _DelayHeal hides the slot a second later.
-		if (s == "healing00") {
+		if (s == Constants.healingIcon) {
 			StartCoroutine (_DelayHeal ());
 		}
 		if (b == true && temp != null)
@@ -783,7 +783,7 @@ public class ContainerBattle : ContainerPokerBase {
 
 		// The critical item doubles each row separately. The critical weapon skills in
 		// _DelayEvaluate are then skipped, so the two never stack.
-		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == "critical00") {
+		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == Constants.criticalIcon) {
 			finalDamage *= 2;
 		}
 
@@ -818,7 +818,7 @@ public class ContainerBattle : ContainerPokerBase {
 
 		yield return new WaitForSeconds (2f);
 
-		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == "critical00") {
+		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == Constants.criticalIcon) {
 			extraMsg = "+Crit!";
 			atkType = Constants.ATTACK_TYPE.CRITICAL;
 		}
@@ -841,7 +841,7 @@ public class ContainerBattle : ContainerPokerBase {
 		switch( DataGlobals.Instance.GetWeaponSkillId() )
 		{
 		case "critical_skill00":
-			if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == "critical00") {
+			if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == Constants.criticalIcon) {
 				break;
 			} else if (UnityEngine.Random.Range (0, 100) < 10) {
 				totalDamage *= 2;
@@ -849,7 +849,7 @@ public class ContainerBattle : ContainerPokerBase {
 			}
 			break;
 		case "critical_skill01":
-			if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == "critical00") {
+			if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == Constants.criticalIcon) {
 				break;
 			} else if (UnityEngine.Random.Range (0, 100) < 20) {
 				totalDamage *= 2;
@@ -920,7 +920,7 @@ public class ContainerBattle : ContainerPokerBase {
 	private int _CalculateEnemyDamage( string s, int extraDefense )
 	{
 		// The defense item blocks the whole hit and skips the damage calculation.
-		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == "defense00") {
+		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == Constants.defenseIcon) {
 			GuiGlobals.Instance.SendMessage ("ffff00", "+Block!", "hero");
 			return 0;
 		}
@@ -955,7 +955,7 @@ public class ContainerBattle : ContainerPokerBase {
 			yield return new WaitForSeconds (2.5f);
 		}
 
-		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == "defense00") {
+		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == Constants.defenseIcon) {
 			atkType = Constants.ATTACK_TYPE.DEFEND;
 		}
 		_heroScript.SetAnimation (Constants.HeroAnimations [0]);

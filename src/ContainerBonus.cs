@@ -101,14 +101,14 @@ public class ContainerBonus : MonoBehaviour {
     _rightScript.gameObject.SetActive(true);
     _rightScript.ShowCover(true);
     if (n < 2) {
-      _leftScript.SetItem("bag00", true, false, 1);
-      _rightScript.SetItem("money00", false, false, 1);
+      _leftScript.SetItem(Constants.jackpotIcon, true, false, 1);
+      _rightScript.SetItem(Constants.moneyIcon, false, false, 1);
     } else if (n < 4) {
-      _rightScript.SetItem("bag00", true, false, 1);
-      _leftScript.SetItem("money00", false, false, 1);
+      _rightScript.SetItem(Constants.jackpotIcon, true, false, 1);
+      _leftScript.SetItem(Constants.moneyIcon, false, false, 1);
     } else {
-      _rightScript.SetItem("bag00", true, false, 1);
-      _leftScript.SetItem("bag00", true, false, 1);
+      _rightScript.SetItem(Constants.jackpotIcon, true, false, 1);
+      _leftScript.SetItem(Constants.jackpotIcon, true, false, 1);
     }
     _exitButton.isEnabled = true;
   }

@@ -52,7 +52,7 @@ public class ContainerCamp : MonoBehaviour {
   /// </summary>
   protected void OnCampTutorialCallback() {
     StartCoroutine(WaitToRemove());
-    GuiGlobals.Instance.AddSlotToInventory("defense00", false);
+    GuiGlobals.Instance.AddSlotToInventory(Constants.defenseIcon, false);
   }
 
   /// <summary>

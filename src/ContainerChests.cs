@@ -69,10 +69,10 @@ public class ContainerChests : MonoBehaviour {
 		for (int i = 0; i < _chests.Count; i++) {
 			chest = _chests[i];
 			if(i == hp_chest) {
-				chest.SetItem("critical00", true, true, 1);
+				chest.SetItem(Constants.criticalIcon, true, true, 1);
 			} else if(i == bag_chest) {
 				value = baseValue;
-				chest.SetItem("bag00", true, true, value);
+				chest.SetItem(Constants.jackpotIcon, true, true, value);
 			} else {
 				// The int Range excludes the upper bound, so -5..4; clamping negatives gives 0 in
 				// about half the chests and 1 to 4 otherwise.
@@ -80,7 +80,7 @@ public class ContainerChests : MonoBehaviour {
 				if(value < 0) {
 					value = 0;
 				}
-				chest.SetItem("money00", true, true, value);
+				chest.SetItem(Constants.moneyIcon, true, true, value);
 			}
 		}		
 	}

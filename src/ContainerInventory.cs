@@ -81,13 +81,13 @@ public class ContainerInventory : MonoBehaviour {
 
 	public bool ContainsBonus()
 	{
-		if(_slotsSaved.ContainsKey("bonus00"))
+		if(_slotsSaved.ContainsKey(Constants.bonusIcon))
 			return true;
 		return false;
 	}
 
 	//_ Exchanges the bonus slot in the inventory for experience
-	public void ExchangeBonusSlots(string s = "bonus00")
+	public void ExchangeBonusSlots(string s = Constants.bonusIcon)
 	{
 		// Keys copied into a list so the index of a slot can be found; order follows the
 		// dictionary's enumeration.
@@ -119,11 +119,11 @@ public class ContainerInventory : MonoBehaviour {
 	private void _OnFinishedBonusTween()
 	{
 		// Looks up "bonus00" regardless of the key passed in, so other keys throw here if absent.
-		PaneSlotItem slot = _slotsSaved["bonus00"];
+		PaneSlotItem slot = _slotsSaved[Constants.bonusIcon];
 		int quantity = slot.GetQuantity();
 
 		//_ Delete bonus slot and remove it from the dict
-		_slotsSaved.Remove("bonus00");
+		_slotsSaved.Remove(Constants.bonusIcon);
 		DestroyImmediate(slot.gameObject);
 
 		// Each unit of bonus grants just over the experience still needed, meant to raise a level
@@ -138,13 +138,13 @@ public class ContainerInventory : MonoBehaviour {
 	//_ Checks whether money is in the inventory
 	public bool ContainsMoney()
 	{
-		if(_slotsSaved.ContainsKey("money00"))
+		if(_slotsSaved.ContainsKey(Constants.moneyIcon))
 			return true;
 		return false;
 	}
 
 	//_ Adds all money matches in the inventory for point count in game
-	public void ExchangeMoneySlots(string s = "money00")
+	public void ExchangeMoneySlots(string s = Constants.moneyIcon)
 	{
 		List<string> keyList = new List<string>(_slotsSaved.Keys);
 		//_ GRAB THE INDEX OF MONEY
@@ -200,7 +200,7 @@ public class ContainerInventory : MonoBehaviour {
 		foreach(string key in keys)
 		{
 			PaneSlotItem item = _slotsSaved[key];
-			item.SetSlotIcon("money00");
+			item.SetSlotIcon(Constants.moneyIcon);
 			HelperGlobals.Instance.PlayEffect("Prefabs/Particles/Blue_Match00", item.transform);
 		}
 
@@ -222,14 +222,14 @@ public class ContainerInventory : MonoBehaviour {
 
 	private void _OnFinishedMoneyTween()
 	{
-		PaneSlotItem slot = _slotsSaved["money00"];
+		PaneSlotItem slot = _slotsSaved[Constants.moneyIcon];
 		int quantity = slot.GetQuantity();
 		// Each money unit is worth 10 tokens: 4 units give 40.
 		quantity *= 10;
 		DataGlobals.Instance.IncreaseTokens((ulong)quantity);
 
 		//_ Delete money slot and remove it from the dict
-		_slotsSaved.Remove("money00");
+		_slotsSaved.Remove(Constants.moneyIcon);
 		DestroyImmediate(slot.gameObject);
 		HelperGlobals.Instance.PlayEffect("Prefabs/Particles/Blue_Match00", transform, _endPos);
 	}

@@ -323,7 +323,7 @@ public class ContainerMap : MonoBehaviour {
 				// Stage 0 is the shop slot: shown as unknown before any progress, and as a shop
 				// entry after it.
 				if(stageId == 0 && GuiGlobals.Instance.GetProgressPercent() <= 0){
-					icon.spriteName = "qmark00";
+					icon.spriteName = Constants.questionIcon;
 				}else{
 					icon.spriteName = data.background[0];
 				}

@@ -140,7 +140,7 @@ _ResetMatch();
 		List<string> list = DataGlobals.Instance.GetListByCategory(Constants.GetStringFromCategory(Constants.SlotCategory.PREPARE));
 
 		foreach(string key in list) {
-			if(key == "healing00" || key == "money00") {
+			if(key == Constants.healingIcon || key == Constants.moneyIcon) {
 				_memoryPreset[key] = 4;
 			} else {
 				_memoryPreset[key] = 2;
@@ -150,10 +150,10 @@ _ResetMatch();
 		// Plus mode drops bonus00 and gives defense00 two extra copies, so the deck size stays the
 		// same.
 		if(DataGlobals.Instance.IsPlusMode()) {
-			_memoryPreset.Remove("bonus00");
+			_memoryPreset.Remove(Constants.bonusIcon);
 			// Throws if defense00 is absent from the PREPARE list, since the indexer read needs
 			// the key.
-			_memoryPreset["defense00"] += 2;
+			_memoryPreset[Constants.defenseIcon] += 2;
 		}
 
 		// Keys still holding copies; a key is removed once its count reaches 0, so no card is
@@ -166,7 +166,7 @@ _ResetMatch();
 			{
 				// The centre cell gets the card00 wildcard, shown face up and not clickable.
 				if(j == 2 && i == 1) {
-					_cardGrids[j].SetIcon(i, "card00");
+					_cardGrids[j].SetIcon(i, Constants.wildIcon);
 					_cardGrids[j].GetItem(i).Enable(false, true);
 				} else {
 					int index = Random.Range(0, dupe.Count);
@@ -181,7 +181,7 @@ _ResetMatch();
 						dupe.Remove(selected);
 					}
 
-					_cardGrids[j].SetIcon(i, "qmark00");
+					_cardGrids[j].SetIcon(i, Constants.questionIcon);
 					_cardGrids[j].GetItem(i).Enable(true, true);
 				}
 			}
@@ -212,9 +212,9 @@ _ResetMatch();
 		{
 			_secondItem = item;
 			//special chance for cards to match as anything
-			if(_firstItem.GetName() == "card00") {
+			if(_firstItem.GetName() == Constants.wildIcon) {
 				_firstItem.SetSlotIcon(_secondItem.GetName());
-			} else if(_secondItem.GetName() == "card00") {
+			} else if(_secondItem.GetName() == Constants.wildIcon) {
 				_secondItem.SetSlotIcon(_firstItem.GetName());
 			}
 
@@ -316,8 +316,8 @@ _ResetMatch();
 		yield return new WaitForSeconds(0.5f);
 
 		// The null checks cover a second card that was never set.
-		if(_firstItem) _firstItem.SetSlotIcon("qmark00");
-		if(_secondItem) _secondItem.SetSlotIcon("qmark00");
+		if(_firstItem) _firstItem.SetSlotIcon(Constants.questionIcon);
+		if(_secondItem) _secondItem.SetSlotIcon(Constants.questionIcon);
 		_firstItem = _secondItem = null;
 		_disableClicks = false;
 	}

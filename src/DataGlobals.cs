@@ -598,7 +598,7 @@ public class DataGlobals {
     /// </summary>
     public string GetStageId ( int n ) {
         if ( n == -1 ) {
-            return "random00";
+            return Constants.randomStage;
         }
         List<string> l1 = new List<string>(_stagesData.Keys);
         return l1[n];

@@ -217,7 +217,7 @@ public class GuiGlobals
 
     public void ExchangeMoneySlots()
     {
-        _containerInventory.ExchangeMoneySlots("money00");
+        _containerInventory.ExchangeMoneySlots(Constants.moneyIcon);
     }
 
     public bool HasBonusSlots()
@@ -227,7 +227,7 @@ public class GuiGlobals
 
     public void ExchangeBonusSlots()
     {
-        _containerInventory.ExchangeBonusSlots("bonus00");
+        _containerInventory.ExchangeBonusSlots(Constants.bonusIcon);
     }
 
     public int ExchangeAllSlots()

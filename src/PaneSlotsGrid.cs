@@ -189,9 +189,9 @@ public class PaneSlotsGrid: MonoBehaviour {
 
 				PaneSlotItem itemScript2 = itemGO2.GetComponent<PaneSlotItem>();
 				if(isBattle){
-					itemScript2.SetSlotIcon("card00");
+					itemScript2.SetSlotIcon(Constants.cardIcon);
 				} else {
-					itemScript2.SetSlotIcon("bonus00");
+					itemScript2.SetSlotIcon(Constants.bonusIcon);
 				}
 				this._items.Add(itemScript2);
 			}

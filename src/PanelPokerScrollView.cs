@@ -46,7 +46,7 @@ public class PanelPokerScrollView: MonoBehaviour {
 				_DealSingle(cardScript, category, false);
 				cardScript.SetAsThemed();
 			} else if(theme == Constants.CARD_THEMES.MEMORY){
-				cardScript.SetSlotIcon("qmark00");
+				cardScript.SetSlotIcon(Constants.questionIcon);
 				cardScript.ActivateCollider(true);
 				cardScript.SetAsMemory();
 			}
@@ -69,12 +69,12 @@ public class PanelPokerScrollView: MonoBehaviour {
 	}
 
 	public void ShowFakeSelf(int row){
-		this._cards[row].SetSlotIcon("card00");
+		this._cards[row].SetSlotIcon(Constants.cardIcon);
 		this._cards[row].SetLabel(string.Empty);
 	}
 
 	public void ShowFakeSelf(PaneSlotItem card){
-		card.SetSlotIcon("card00");
+		card.SetSlotIcon(Constants.cardIcon);
 		card.SetLabel(string.Empty);
 	}
 
@@ -97,7 +97,7 @@ public class PanelPokerScrollView: MonoBehaviour {
 			// A first deal stores the card but shows its back, so the face is revealed later by
 			// ShowTrueSelf.
 			if(isFirstTime){
-				script.SetSlotIcon("card00");
+				script.SetSlotIcon(Constants.cardIcon);
 				script.SetLabel(string.Empty);
 			} else {
 				script.SetSlotIcon(Constants.GetStringFromSuit(card._suit));
@@ -135,7 +135,7 @@ public class PanelPokerScrollView: MonoBehaviour {
 				break;
 		}
 		script.SetCardInfo(cheat);
-		script.SetSlotIcon("card00");
+		script.SetSlotIcon(Constants.cardIcon);
 		script.SetLabel(string.Empty);
 	}
 
