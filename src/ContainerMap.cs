@@ -627,7 +627,7 @@ public class ContainerMap : MonoBehaviour {
 		yield return new WaitForSeconds (2.5f);
 		// Warning shows at 15 percent HP or less; the delay lets the screen settle first. Max HP
 		// of zero would give NaN, which shows no warning.
-		if(((float)DataGlobals.Instance.GetPlayerHp() / (float)DataGlobals.Instance.GetPlayerMaxHp()) <= .15f){
+		if(((float)DataGlobals.Instance.GetPlayerHp() / DataGlobals.Instance.GetPlayerMaxHp()) <= .15f){
 			_warningGO.SetActive (true);
 		} else {
 			_warningGO.SetActive (false);

@@ -121,7 +121,7 @@ public class ContainerPokerBase : MonoBehaviour {
 		// k runs from -2 to 2: five columns 32 units apart, with i going from 0 to 4 as the column
 		// index.
 		for (int k = -2; k <= 2; k++) {
-			GameObject go = (GameObject)NGUITools.AddChild(parent,CardsVertical);
+			GameObject go = NGUITools.AddChild(parent,CardsVertical);
 			go.name = "Grid" + i.ToString();
 			if(category == Constants.SlotCategory.DEFAULT){
 				go.transform.localScale = new Vector3 (1.4f, 1.4f, 1.4f);
@@ -146,7 +146,7 @@ public class ContainerPokerBase : MonoBehaviour {
 			// Hold buttons exist only for categories other than DEFAULT and PREPARE, so
 			// _holdButtons may be empty.
 			if(category != Constants.SlotCategory.PREPARE && category != Constants.SlotCategory.DEFAULT){
-				GameObject go2 = (GameObject)NGUITools.AddChild(parent,HoldButton);
+				GameObject go2 = NGUITools.AddChild(parent,HoldButton);
 				go2.transform.localPosition = new Vector3(go.transform.localPosition.x, -56, 0);
 				go2.name = "Hold" + i.ToString();
 				ButtonObject bo = go2.GetComponent<ButtonObject> ();

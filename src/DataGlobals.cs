@@ -915,18 +915,18 @@ public class DataGlobals {
             // this divides by zero. cycle counts full loops completed, by integer division; during
             // the first loop it is 0 and the base hp comes back unchanged.
             int loopAmount = GetStageCount() - 2;
-            int cycle = (int)(_stageCounter / (loopAmount));
+            int cycle = _stageCounter / loopAmount;
             // Bonus for the weakest types of enemies.
             if ( ed.exp < 15 ) {
-                hp += (int)(ed.hp / 2 + cycle * 2) * cycle;
+                hp += (ed.hp / 2 + cycle * 2) * cycle;
             }
 
             // Worked example: 12 stages (loopAmount 10) and _stageCounter 25 give cycle 2, so the
             // multiplier is 2 * 0.17 * 10 + 2 * 0.005 * 25 = 3.65. A base hp of 30 gains
             // ceil(109.5) = 110, and if exp is under 15 it also gained (30 / 2 + 4) * 2 = 38
             // above, for 178 in all.
-            float multiplier = ((float)cycle * hpMultiplier) * (float)loopAmount;
-            multiplier += ((float)cycle * 0.005f) * _stageCounter;
+            float multiplier = (cycle * hpMultiplier) * loopAmount;
+            multiplier += (cycle * 0.005f) * _stageCounter;
             hp += Mathf.CeilToInt(ed.hp * multiplier);
         }
         return hp;
@@ -940,18 +940,18 @@ public class DataGlobals {
 
         if ( IsPlusMode() ) {
             int loopAmount = GetStageCount() - 2;
-            int cycle = (int)(_stageCounter / (loopAmount));
+            int cycle = _stageCounter / loopAmount;
             // Bonus for the weakest types of enemies.
             if ( ed.exp < 15 ) {
                 // The weaker the enemy, the bigger this bonus: exp 10 at cycle 2 adds ((15 - 10) +
                 // 4) * 2 = 18.
-                attack += (int)((15 - ed.exp) + cycle * 2) * cycle;
+                attack += ((15 - ed.exp) + cycle * 2) * cycle;
             }
 
             // Same shape as hp, using atkMultiplier. With cycle 2, loopAmount 10 and _stageCounter
             // 25 the multiplier is 3.25, so a base attack of 10 gains ceil(32.5) = 33.
-            float multiplier = ((float)cycle * atkMultiplier) * (float)loopAmount;
-            multiplier += ((float)cycle * 0.005f) * _stageCounter;
+            float multiplier = (cycle * atkMultiplier) * loopAmount;
+            multiplier += (cycle * 0.005f) * _stageCounter;
             attack += Mathf.CeilToInt(ed.attack * multiplier);
         }
         return attack;
@@ -1046,7 +1046,7 @@ public class DataGlobals {
     //-----------------------------------
     public EquipmentData GetStageBasedEquipment ( bool canBeNeg = true ) {
         // Various stage level.
-        int stageNum = Mathf.CeilToInt((float)_stageCounter / 2.1f);
+        int stageNum = Mathf.CeilToInt(_stageCounter / 2.1f);
         // The rating pool is ceil(stages / 2.1), at least 1. For example, 7 stages give rating 4.
         // From 9 stages on (ceil 4.29 = 5) any equipment can drop.
         if ( stageNum < 1 ) {
@@ -1110,7 +1110,7 @@ public class DataGlobals {
         eq.name = dataToCopy.name + _listAdjectives[derp];
 
         // Rolled stats grow 1% per completed stage, so 30 stages multiply every roll by 1.3.
-        float percent = 1f + ((float)_stageCounter * 0.01f);
+        float percent = 1f + (_stageCounter * 0.01f);
         // value ends up as the largest stat rolled below, and the penalty step spares that stat.
         int value = 0;
         if ( eq.part == "RightHand" ) {
@@ -1189,7 +1189,7 @@ public class DataGlobals {
         float mul = UnityEngine.Random.Range(0f, percent);
         eq.cost = Mathf.RoundToInt(UnityEngine.Random.Range(Mathf.Max(10, dataToCopy.cost - 8), dataToCopy.cost + 10) * (1f + mul));
         mul = UnityEngine.Random.Range(0f, percent);
-        eq.cost += Mathf.RoundToInt(UnityEngine.Random.Range((int)(value / 2), value) * _stageCounter * mul);
+        eq.cost += Mathf.RoundToInt(UnityEngine.Random.Range(value / 2, value) * _stageCounter * mul);
         if ( eq.cost < 15 ) {
             eq.cost = 15;
         }

@@ -138,7 +138,7 @@ public class MeshMaker : MonoBehaviour {
         int vert_nums = m_Verts.Count;
         // UVs spread x_size across the pairs; example with 5 pairs and size 0.25: each step is
         // 0.0625.
-        float texturecood_x_offset = x_size / ((float)m_Scale.Count-1);
+        float texturecood_x_offset = x_size / (m_Scale.Count-1);
         float texturecood_x_start   = x_startOffset;
 
         colorcount = m_Color.Count;
