@@ -47,8 +47,8 @@ public class ButtonReveal : MonoBehaviour
         gameObject.SetActive(true);
 
 
-        TweenPosition lol = TweenPosition.Begin(gameObject, 0.5f, _endPos);
-        EventDelegate.Add(lol.onFinished, _SlowHideTutorial);
+        TweenPosition tween = TweenPosition.Begin(gameObject, 0.5f, _endPos);
+        EventDelegate.Add(tween.onFinished, _SlowHideTutorial);
     }
 
     public void ShowTutorial()
@@ -56,8 +56,8 @@ public class ButtonReveal : MonoBehaviour
         transform.localPosition = _startPos;
         gameObject.SetActive(true);
 
-        TweenPosition lol = TweenPosition.Begin(gameObject, 0.5f, _endPos);
-        EventDelegate.Add(lol.onFinished, _SlowHideTutorial);
+        TweenPosition tween = TweenPosition.Begin(gameObject, 0.5f, _endPos);
+        EventDelegate.Add(tween.onFinished, _SlowHideTutorial);
     }
 
     protected void _SlowHideTutorial()

@@ -7,7 +7,7 @@ public class ContainerBattle : ContainerPokerBase {
 
 	public GoogleAnalyticsV3 googleAnalytics;
 
-	private List<UISprite> _messagesTemp;
+	private List<UISprite> _messages;
 
 	private GameObject _popup;
 	private GameObject _storyPopup;
@@ -109,12 +109,12 @@ public class ContainerBattle : ContainerPokerBase {
 		_hsStory = _storyPopup.transform.FindChild ("HSButton").GetComponent<UIButton> ();
 		EventDelegate.Add (_hsStory.onClick, () => {});
 
-		_messagesTemp = new List<UISprite>();
+		_messages = new List<UISprite>();
 
 		for (int i = 1; i <= 3; i++) {
 			Transform msg = _miniSlots.FindChild ("Message" + i);
-			_messagesTemp.Add (msg.GetComponent<UISprite>());
-			_messagesTemp [i - 1].alpha = 0;
+			_messages.Add (msg.GetComponent<UISprite>());
+			_messages [i - 1].alpha = 0;
 		}
 
 		listHighestHand = new List<PaneSlotItem> ();
@@ -147,7 +147,7 @@ public class ContainerBattle : ContainerPokerBase {
 	{
 		SoundGlobal.instance.PlaySingle (Constants.SOUND_EFFECTS.WIN);
 
-		GameObject textBox = _messagesTemp [n].gameObject;
+		GameObject textBox = _messages [n].gameObject;
 		UILabel label = textBox.transform.FindChild ("Label").GetComponent<UILabel> ();
 		label.text = h;
 		TweenAlpha tweenAlpha = TweenAlpha.Begin(textBox, 0.25f, 1);
@@ -171,7 +171,7 @@ public class ContainerBattle : ContainerPokerBase {
 		_dealLabel.text = "DEAL";
 		_redealLabel.gameObject.SetActive (false);
 		GuiGlobals.Instance.MakeInventoryClickable (false);
-		foreach (UISprite spr in _messagesTemp) {
+		foreach (UISprite spr in _messages) {
 			spr.alpha = 0;
 		}
 	}

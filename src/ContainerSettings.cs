@@ -8,7 +8,7 @@ public class ContainerSettings : MonoBehaviour
 	void Awake ()
     {
         _difficulty = this.transform.FindChild("Difficulty").GetComponent<UISlider>();
-        _difficulty.onDragFinished += delegate { SliderDoSomething(); };
+        _difficulty.onDragFinished += delegate { _OnDifficultyDragFinished(); };
 	}
 	
 	void Start () { }
@@ -16,7 +16,7 @@ public class ContainerSettings : MonoBehaviour
     /// <summary>
     /// Any finished drag rerolls the random slots; the computed handicap is not used.
     /// </summary>
-    void SliderDoSomething()
+    void _OnDifficultyDragFinished()
     {
         int handicap = (int)(_difficulty.value * 15);
         ResetLevel();

@@ -133,8 +133,7 @@ public class DataGlobals {
         // Only ratings 1 to 5 get lists. An equipment row with any other rating throws during load
         // and stops all later loading.
         for ( int i = 1; i <= 5; i++ ){
-            List<string> a = new List<string>();
-            _sortedEquipmentByRating[i] = a;
+            _sortedEquipmentByRating[i] = new List<string>();
         }
         _equipObjects = new Dictionary<string, EquipmentData>();
         _featureObjects = new Dictionary<string, FeatureData>();
@@ -208,13 +207,12 @@ public class DataGlobals {
          try {
              foreach (string path in _paths) {
                 TextAsset textAsset = Resources.Load(path) as TextAsset;
-                string regexString = "\n";
      
                  // Lines are split on \n only, so in a file with CRLF endings each row keeps a
                  // trailing \r in its last column. int.Parse accepts trailing whitespace, so
                  // numeric last columns still parse; text last columns are cleaned by their
                  // readers.
-                 string[] lines = textAsset.text.Split(regexString[0]);
+                 string[] lines = textAsset.text.Split('\n');
                  // Row 0 is the header and is skipped, as are empty lines.
                  for (int i=1; i<lines.Length; i++) {
                     if ( lines[i] == string.Empty ) {
@@ -497,15 +495,15 @@ public class DataGlobals {
     /// that has slots is used instead. The table must not be empty.
     /// </summary>
     public string GetRandomSlot () {
-        int rockLevel = UnityEngine.Random.Range(1, _player.level + 1);
-        if ( !_sortedSlotObjects.ContainsKey(rockLevel) ) {
+        int roll = UnityEngine.Random.Range(1, _player.level + 1);
+        if ( !_sortedSlotObjects.ContainsKey(roll) ) {
             List<int> l1 = new List<int>(_sortedSlotObjects.Keys);
-            rockLevel = l1[UnityEngine.Random.Range(0, l1.Count)];
+            roll = l1[UnityEngine.Random.Range(0, l1.Count)];
         }
-        List<string> l2 = _sortedSlotObjects[rockLevel];
+        List<string> l2 = _sortedSlotObjects[roll];
 
-        rockLevel = UnityEngine.Random.Range(0, l2.Count);
-        return l2[rockLevel];
+        roll = UnityEngine.Random.Range(0, l2.Count);
+        return l2[roll];
 	}
 
     /// <summary>
@@ -517,11 +515,11 @@ public class DataGlobals {
             return null;
         }
 
-        int rockLevel = UnityEngine.Random.Range(1, 100);
+        int roll = UnityEngine.Random.Range(1, 100);
 
         List<string> l1 = _sortedCategoryObjects[k];
-        rockLevel = UnityEngine.Random.Range(0, l1.Count);
-        return l1[rockLevel];
+        roll = UnityEngine.Random.Range(0, l1.Count);
+        return l1[roll];
     }
 
     /// <summary>
@@ -739,9 +737,9 @@ public class DataGlobals {
     /// </summary>
     public int GetAttackPower () {
         int factor = GetAttackPowerRaw();
-        float rightHand = (1f + (GetLevel() - 1f) * 0.08f);
+        float levelScale = (1f + (GetLevel() - 1f) * 0.08f);
 
-        factor = Mathf.RoundToInt(rightHand * factor);
+        factor = Mathf.RoundToInt(levelScale * factor);
         if ( factor < 1 ) {
             return 1;
         }
@@ -777,9 +775,9 @@ public class DataGlobals {
     /// </summary>
     public int GetDefensePower () {
         int defense = GetDefensePowerRaw();
-        float attackbonus = (1f + (GetLevel() - 1f) * 0.08f);
+        float levelScale = (1f + (GetLevel() - 1f) * 0.08f);
 
-        defense = Mathf.RoundToInt(defense * attackbonus);
+        defense = Mathf.RoundToInt(defense * levelScale);
         return defense;
     }
 
@@ -1081,9 +1079,7 @@ public class DataGlobals {
         // If you pick a locked item that is not yet unlocked, pick again.
         } while ( !able );
 
-        EquipmentData test = _GenerateEquipment(eq, canBeNeg);
-
-        return test;
+        return _GenerateEquipment(eq, canBeNeg);
     }
 
     public int GetTier () {
@@ -1106,8 +1102,8 @@ public class DataGlobals {
         eq.hide_m = dataToCopy.hide_m;
         eq.locked = dataToCopy.locked;
 
-        int derp = UnityEngine.Random.Range(0, _listAdjectives.Count);
-        eq.name = dataToCopy.name + _listAdjectives[derp];
+        int adjectiveIndex = UnityEngine.Random.Range(0, _listAdjectives.Count);
+        eq.name = dataToCopy.name + _listAdjectives[adjectiveIndex];
 
         // Rolled stats grow 1% per completed stage, so 30 stages multiply every roll by 1.3.
         float percent = 1f + (_stageCounter * 0.01f);
@@ -1150,8 +1146,8 @@ public class DataGlobals {
         // is a fraction of the largest stat plus 0 to 4. With a largest stat of 40, attack would
         // become -(5 + 0..4).
         if ( canBeNeg ){
-            int rockLevel = UnityEngine.Random.Range(0, 9);
-            switch ( rockLevel ) {
+            int roll = UnityEngine.Random.Range(0, 9);
+            switch ( roll ) {
                 case 0:
                     if ( eq.attack != value ) {
                         eq.attack = -(Mathf.CeilToInt(value / 8f) + UnityEngine.Random.Range(0, 5));
