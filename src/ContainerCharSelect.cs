@@ -148,10 +148,10 @@ public class ContainerCharSelect : MonoBehaviour {
     for (int i = 0; i < 2; i++) {
       for (int k = 0; k < 5; k++) {
         // Swatches sit 30 units apart from x = -60 to 60, with rows at y = 22 and y = -14.
-        float z = (k*30) - 60f;
+        float x = (k*30) - 60f;
         float y = (i*-36) + 22f;
         GameObject o = NGUITools.AddChild(_popup, ColorButton);
-        o.transform.localPosition = new Vector3(z, y, 0f);
+        o.transform.localPosition = new Vector3(x, y, 0f);
         // The object name holds the hex string, which is used both as the swatch tint and as the
         // id sent to SetHairColor.
         o.name = _hairColors[j];

@@ -499,8 +499,8 @@ public class ContainerMap : MonoBehaviour {
 	void _OnCampButtonClicked(){
 		if (DataGlobals.Instance.DecreaseTokens ((ulong)_innCost)) {
 			_buttonCamp.isEnabled = false;
-			int nVal = DataGlobals.Instance.HealFull();
-			_hpLabel.text = nVal.ToString() + "/ " + DataGlobals.Instance.GetPlayerMaxHp();
+			int hp = DataGlobals.Instance.HealFull();
+			_hpLabel.text = hp.ToString() + "/ " + DataGlobals.Instance.GetPlayerMaxHp();
 			_warningGO.SetActive(false);
 		}
 	}
@@ -599,8 +599,7 @@ public class ContainerMap : MonoBehaviour {
 
 	public int GetProgressPercent(){
 		// Rounded up, so a small slider rise already counts as 1 percent.
-		int nVal = Mathf.CeilToInt(_progressSlider.value*100);
-		return nVal;
+		return Mathf.CeilToInt(_progressSlider.value*100);
 	}
 
 	public int GetProgressAmount(){

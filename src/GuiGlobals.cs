@@ -386,17 +386,17 @@ public class GuiGlobals
     {
         // The gain depends on the current enemy's id. The level label is set to the returned
         // value.
-        int increaseExp = DataGlobals.Instance.IncreaseExperience(GetEnemyId());
-        UpdateLevels(increaseExp.ToString());
-        return increaseExp;
+        int level = DataGlobals.Instance.IncreaseExperience(GetEnemyId());
+        UpdateLevels(level.ToString());
+        return level;
     }
 
     public int IncreaseExperienceFromBonus(int n)
     {
-        int increaseExp = DataGlobals.Instance.IncreaseExperienceFromBonus(n);
-        UpdateLevels(increaseExp.ToString());
+        int level = DataGlobals.Instance.IncreaseExperienceFromBonus(n);
+        UpdateLevels(level.ToString());
 
-        return increaseExp;
+        return level;
     }
 
     public void ResetProgress()
