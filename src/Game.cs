@@ -135,11 +135,11 @@ public class Game : MonoBehaviour
             string questDetails = PlayerPrefs.GetString("QuickSave_Game");
             string heroDetails = PlayerPrefs.GetString("QuickSave_Hero");
 
-            string result = string.Empty;
-            string result2 = string.Empty;
-            // QuickLoadHero fills result and result2 through ref. They are passed below in swapped
-            // order, result2 first.
-            CustomData loaded = HelperGlobals.Instance.QuickLoadHero(heroDetails, ref result, ref result2);
+            string tokens = string.Empty;
+            string level = string.Empty;
+            // The quick save keeps the tokens as the hero's label, so QuickLoadHero gives them back
+            // through its label.
+            CustomData loaded = HelperGlobals.Instance.QuickLoadHero(heroDetails, ref tokens, ref level);
 
             string weapon = PlayerPrefs.GetString("QuickSave_Weapon");
             EquipmentData loadWep = HelperGlobals.Instance.LoadEquipment(weapon);
@@ -155,8 +155,8 @@ public class Game : MonoBehaviour
                 DataGlobals.Instance.SetPlayerFromQuickSave(
                     questDetails,
                     loaded,
-                    int.Parse(result2),
-                    int.Parse(result),
+                    int.Parse(level),
+                    int.Parse(tokens),
                     loadWep,
                     loadArm,
                     loadHead);
