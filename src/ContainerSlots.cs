@@ -32,7 +32,7 @@ public class ContainerSlots : ContainerPokerBase
 	/// Shared budget for both pair attempts and redeals; OnEnable sets it back to 5 each time the
 	/// screen opens.
 	/// </summary>
-	private int _matchesLeft = 5;
+	private int _matchesLeft = Constants.maxMatches;
 
 	private PaneSlotItem _firstItem, _secondItem;
 	private List<string> _matched;
@@ -369,7 +369,7 @@ _ResetMatch();
 		// Every opening of the screen starts fresh: 5 matches, no buys, clicks enabled.
 		_buyCount = 0;
 		_disableClicks = false;
-		_matchesLeft = 5;
+		_matchesLeft = Constants.maxMatches;
 		_UpdateMatchText();
 		_matched.Clear();
 		_dealButton.isEnabled = true;
