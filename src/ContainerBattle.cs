@@ -871,7 +871,7 @@ public class ContainerBattle : ContainerPokerBase {
 		// A result of 0 is treated as the enemy being defeated. Any other value passes the turn to
 		// the enemy.
 		result = GuiGlobals.Instance.SendAttack (totalDamage, "enemy", atkType, extraMsg);
-		_heroScript.SetAnimation (Constants.HeroAnimations [1]);
+		_heroScript.SetAnimation (Constants.HeroAnimations [Constants.ANIM_ATTACK]);
 
 		if (result == 0) {
 			if (!DataGlobals.Instance.IsPlusMode ()) {
@@ -898,7 +898,7 @@ public class ContainerBattle : ContainerPokerBase {
 			}
 
 			yield return new WaitForSeconds (2f);
-			_heroScript.SetAnimation (Constants.HeroAnimations [0]);
+			_heroScript.SetAnimation (Constants.HeroAnimations [Constants.ANIM_IDLE]);
 			GuiGlobals.Instance.SendMessage ("fbab12", "+" + dropAmount.ToString () + "G!", "hero");
 			yield return new WaitForSeconds (0.5f);
 			// Tokens from exchanging slots are added to the drop amount, and the total goes to the
@@ -958,7 +958,7 @@ public class ContainerBattle : ContainerPokerBase {
 		if (_itemSlot.gameObject.activeSelf && _itemSlot.GetName() == Constants.defenseIcon) {
 			atkType = Constants.ATTACK_TYPE.DEFEND;
 		}
-		_heroScript.SetAnimation (Constants.HeroAnimations [0]);
+		_heroScript.SetAnimation (Constants.HeroAnimations [Constants.ANIM_IDLE]);
 		int attackValue = _CalculateEnemyDamage( GuiGlobals.Instance.GetEnemyId(), extraDefense );
 		int result =  GuiGlobals.Instance.SendAttack (attackValue, "hero", atkType, string.Empty);
 
