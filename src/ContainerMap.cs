@@ -153,10 +153,6 @@ public class ContainerMap : MonoBehaviour {
 		_hero = GuiGlobals.Instance.GetHero ();
 		if (PlayerPrefs.HasKey ("ExtraSpins")) {
 			_extraSpinsUsed = PlayerPrefs.GetInt("ExtraSpins");
-			if(_extraSpinsUsed > 0){
-				// The same price that _OnResetButtonClicked charges.
-				_labelToken.text = string.Format("(Uses {0} Tokens)",_extraSpinsUsed*5*DataGlobals.Instance.GetTier());
-			}
 		}
 	}
 
@@ -223,6 +219,10 @@ public class ContainerMap : MonoBehaviour {
 					_randBotPos = int.Parse(posPart[1]);
 				}
 			}
+		}
+		if(_extraSpinsUsed > 0){
+			// The same price that _OnResetButtonClicked charges, with the tier of the loaded game.
+			_labelToken.text = string.Format("(Uses {0} Tokens)",_extraSpinsUsed*5*DataGlobals.Instance.GetTier());
 		}
 
 		SetMapThings();

@@ -38,6 +38,8 @@ public class HelperGlobals
             {
                 DataGlobals.Instance.AddUnlocked(id);
             }
+            // The hair and bangs lists were filled before the unlocks were read; loading again adds them.
+            DataGlobals.Instance.Init();
         }
     }
 
@@ -148,7 +150,7 @@ public class HelperGlobals
 
     /// <summary>
     /// Reuses a free effect of the same path, or makes one from the prefab; EffectCleanup gives it
-    /// back after its time.
+    /// back after its time, or when it is hidden before that.
     /// </summary>
     public void PlayEffect(string path, Transform target, Vector3 localPosition)
     {
@@ -169,24 +171,24 @@ public class HelperGlobals
         {
             entry = new EffectObject();
             entry.effect = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            entry.effect.SetActive(false);
+            entry.effect.AddComponent<EffectCleanup>();
             pool.Add(entry);
         }
         entry.inUse = true;
         entry.effect.transform.parent = target;
         entry.effect.transform.localPosition = localPosition;
         entry.effect.SetActive(true);
-        entry.effect.AddComponent<EffectCleanup>();
     }
 
     public void ReturnGameObject(GameObject go)
     {
         foreach (List<EffectObject> pool in _effects.Values)
         {
-            EffectObject entry = pool.Find(e => e.effect == go);
+            EffectObject entry = pool.Find(e => e.effect == go && e.inUse);
             if (entry != null)
             {
                 entry.inUse = false;
-                UnityEngine.Object.Destroy(go.GetComponent<EffectCleanup>());
                 go.SetActive(false);
                 return;
             }

@@ -17,6 +17,14 @@ public class EffectTests : GameTest
 		Assert.True(effect.gameObject.activeSelf);
 		Assert.Equal(Vector3.one, effect.localPosition);
 		Assert.Equal(1, target.childCount - 2);
+
+		target.gameObject.SetActive(false);
+		Host.Wait(2.1f);
+		target.gameObject.SetActive(true);
+		Assert.False(effect.gameObject.activeSelf);
+		HelperGlobals.Instance.PlayEffect("Prefabs/Particles/HealFX", target);
+		Assert.True(effect.gameObject.activeSelf);
+		Assert.Equal(1, target.childCount - 2);
 	}
 
 	[Fact]

@@ -61,6 +61,13 @@ public class MapTests : GameTest
 		DataGlobals.Instance.IncreaseTokens(6);
 		Click(Map + "Map/ResetButton");
 		Assert.Equal(0UL, DataGlobals.Instance.GetTokens());
+
+		DataGlobals.Instance.SetStagesCompleted(DataGlobals.Instance.GetStageCount() - 2);
+		Host.Quit();
+		Start();
+		Click(CharSelect + "LoadPopup/OkButton");
+		Host.Wait(1);
+		Assert.Equal("(Uses 30 Tokens)", Label(Map + "Map/ResetButton/LabelToken"));
 	}
 
 	[Fact]

@@ -9,6 +9,8 @@ public class StartupTests : GameTest
 	[Fact]
 	public void StartLoadsTablesAndShowsTopMenuAndCharacterScreen()
 	{
+		PlayerPrefs.SetString("Unlocked", "bangs02;hair05");
+		PlayerPrefs.Save();
 		Start();
 		Assert.True(DataGlobals.Instance.IsDataLoaded());
 		Assert.True(Active(Cam + "Container_Top/Panel_Menu"));
@@ -17,6 +19,8 @@ public class StartupTests : GameTest
 		Assert.False(Active(CharSelect + "LoadPopup"));
 		Assert.False(Active(Tutorial));
 		Assert.True(SoundGlobal.instance.musicSource.isPlaying);
+		Click(CharSelect + "Buttons/BangsL");
+		Assert.Equal("bangs02", Sprite(CharSelect + "HeroContainer/Hero/Custom/Bangs"));
 	}
 
 	[Fact]
